@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Pairs an AdColony zone id with the kind of ad it plays.
+/// </summary>
+public class ADCVideoZone
+{
+	public ADCVideoZoneType zoneType;
+	public string zoneId = string.Empty;
+
+	public ADCVideoZone (string newZoneId, ADCVideoZoneType newVideoZoneType)
+	{
+		this.zoneId = newZoneId;
+		this.zoneType = newVideoZoneType;
+	}
+}

@@ -14,3 +14,12 @@ public class ADCVideoZone
 		this.zoneType = newVideoZoneType;
 	}
 }
+
+/// <summary>
+/// The kinds of AdColony zone: plain interstitial video or rewarded (V4VC) video.
+/// </summary>
+public enum ADCVideoZoneType
+{
+	Interstitial,
+	V4VC
+}

@@ -919,7 +919,7 @@ public class GameControl : MonoBehaviour
 				highScore = score;
 				StatsModel.i.SetField("Highscore", Mathf.Ceil(score), 1);
 				// Score is already whole, so the Int64 conversion drops nothing.
-				SocialApi.i.ReportScore(Convert.ToInt64(highScore), "LEADERBOARD_HIGHSCORE_ID");
+				SocialApi.i.ReportScore(Convert.ToInt64(highScore), SocialApi.LEADERBOARD_ID);
 			}
 			if (score > highScoreLevel)
 			{
@@ -950,7 +950,7 @@ public class GameControl : MonoBehaviour
 					highScoreStatic = score;
 					StatsModel.i.SetField("HighscoreStatic", Mathf.Ceil(score), 1);
 					LevelStatsModel.i.SetField("HighscoreStatic", Mathf.Ceil(score), pObj.id);
-					SocialApi.i.ReportScore(Convert.ToInt64(highScoreStatic), "LEADERBOARD_HIGHSCORE_STATIC_ID");
+					SocialApi.i.ReportScore(Convert.ToInt64(highScoreStatic), SocialApi.LEADERBOARD_FREEZE_ID);
 				}
 				if (score > highScoreStaticLevel)
 				{
@@ -963,7 +963,7 @@ public class GameControl : MonoBehaviour
 				{
 					highScoreStaticSmash = perfectHits;
 					StatsModel.i.SetField("HighscoreStaticSmash", Mathf.Ceil(highScoreStaticSmash), 1);
-					SocialApi.i.ReportScore(Convert.ToInt64(highScoreStaticSmash), "LEADERBOARD_STATIC_SMASH_ID");
+					SocialApi.i.ReportScore(Convert.ToInt64(highScoreStaticSmash), SocialApi.LEADERBOARD_FREEZESMASH_ID);
 				}
 			}
 			else if (pObj.CurrentMode == OPlayer.MoveMode.Move)
@@ -989,7 +989,7 @@ public class GameControl : MonoBehaviour
 					highScoreMove = score;
 					StatsModel.i.SetField("HighscoreMove", Mathf.Ceil(score), 1);
 					LevelStatsModel.i.SetField("HighscoreMove", Mathf.Ceil(score), pObj.id);
-					SocialApi.i.ReportScore(Convert.ToInt64(highScoreMove), "LEADERBOARD_HIGHSCORE_MOVE_ID");
+					SocialApi.i.ReportScore(Convert.ToInt64(highScoreMove), SocialApi.LEADERBOARD_MOVE_ID);
 				}
 				if (score > highScoreMoveLevel)
 				{
@@ -1000,7 +1000,7 @@ public class GameControl : MonoBehaviour
 				{
 					highScoreMoveSmash = perfectHits;
 					StatsModel.i.SetField("HighscoreMoveSmash", Mathf.Ceil(highScoreMoveSmash), 1);
-					SocialApi.i.ReportScore(Convert.ToInt64(highScoreMoveSmash), "LEADERBOARD_MOVE_SMASH_ID");
+					SocialApi.i.ReportScore(Convert.ToInt64(highScoreMoveSmash), SocialApi.LEADERBOARD_MOVESMASH_ID);
 				}
 			}
 
@@ -1039,159 +1039,159 @@ public class GameControl : MonoBehaviour
 		// Smash Hits
 		perc = Mathf.Min(100f, (perfectHitCountHighest / 2) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_CHAIN_2_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_CHAIN2, perc);
 		}
 
 		perc = Mathf.Min(100f, (perfectHitCountHighest / 3) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_CHAIN_3_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_CHAIN3, perc);
 		}
 
 		perc = Mathf.Min(100f, (perfectHitCountHighest / 4) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_CHAIN_4_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_CHAIN4, perc);
 		}
 
 		perc = Mathf.Min(100f, (perfectHitCountHighest / 5) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_CHAIN_5_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_CHAIN5, perc);
 		}
 
 		// Pot Stops
 		perc = Mathf.Min(100f, (perfectHits / 10) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_PERFECT_10_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_PERFECT10, perc);
 		}
 
 		perc = Mathf.Min(100f, (perfectHits / 20) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_PERFECT_20_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_PERFECT25, perc);
 		}
 
 		perc = Mathf.Min(100f, (perfectHits / 50) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_PERFECT_50_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_PERFECT50, perc);
 		}
 
 		perc = Mathf.Min(100f, (perfectHits / 100) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_PERFECT_100_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_PERFECT100, perc);
 		}
 
 		// Juicies
 		perc = Mathf.Min(100f, (sweetsHit / 10) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_SWEET_10_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_SWEET10, perc);
 		}
 
 		perc = Mathf.Min(100f, (sweetsHit / 50) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_SWEET_50_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_SWEET50, perc);
 		}
 
 		perc = Mathf.Min(100f, (sweetsHit / 100) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_SWEET_100_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_SWEET100, perc);
 		}
 
 		perc = Mathf.Min(100f, (sweetsHit / 250) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_SWEET_250_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_SWEET250, perc);
 		}
 
 		// Super-Juicy
 		perc = Mathf.Min(100f, (hardsHit / 25) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_HARD_25_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_HARD25, perc);
 		}
 
 		perc = Mathf.Min(100f, (hardsHit / 50) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_HARD_50_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_HARD50, perc);
 		}
 
 		perc = Mathf.Min(100f, (hardsHit / 100) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_HARD_100_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_HARD100, perc);
 		}
 
 		// Wall-Jumper
 		perc = Mathf.Min(100f, (bandeHit / 5) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_WALL_5_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_BANDE5, perc);
 		}
 
 		perc = Mathf.Min(100f, (bandeHit / 10) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_WALL_10_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_BANDE10, perc);
 		}
 
 		perc = Mathf.Min(100f, (bandeHit / 25) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_WALL_25_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_BANDE25, perc);
 		}
 
 		perc = Mathf.Min(100f, (bandeHit / 50) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_WALL_50_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_BANDE50, perc);
 		}
 
 		// Winter Rides
 		perc = Mathf.Min(100f, (freezePlayed / 5) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_FREEZE_5_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_FREEZE5, perc);
 		}
 
 		perc = Mathf.Min(100f, (freezePlayed / 25) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_FREEZE_25_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_FREEZE25, perc);
 		}
 
 		perc = Mathf.Min(100f, (freezePlayed / 100) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_FREEZE_100_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_FREEZE100, perc);
 		}
 
 		perc = Mathf.Min(100f, (freezePlayed / 500) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_FREEZE_500_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_FREEZE500, perc);
 		}
 
 		// Summer Rides
 		perc = Mathf.Min(100f, (rollPlayed / 10) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_ROLL_10_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_ROLL10, perc);
 		}
 
 		perc = Mathf.Min(100f, (rollPlayed / 100) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_ROLL_100_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_ROLL100, perc);
 		}
 
 		perc = Mathf.Min(100f, (rollPlayed / 500) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_ROLL_500_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_ROLL500, perc);
 		}
 
 		// Durchläufe
 		perc = Mathf.Min(100f, (gamesPlayed / 10) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_GAMES_10_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_TOT10, perc);
 		}
 
 		perc = Mathf.Min(100f, (gamesPlayed / 50) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_GAMES_50_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_TOT50, perc);
 		}
 
 		perc = Mathf.Min(100f, (gamesPlayed / 100) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_GAMES_100_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_TOT100, perc);
 		}
 
 		perc = Mathf.Min(100f, (gamesPlayed / 1000) * 100f);
 		if (perc >= 100) {
-			SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_GAMES_1000_ID", perc);
+			SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_TOT1000, perc);
 		}
 	}
 }

@@ -82,7 +82,7 @@ public class MissionModel
 
     /// <summary>
     /// Progress counts only when the tag matches, the mission's PlayerId is 0 or lower (meaning any
-    /// player) or equals the given player, and its moveMode is Default or the same as the given
+    /// player) or equals the given player, and its moveMode is NotDefined or the same as the given
     /// one.
     /// </summary>
     public void UpdateCurrentMission(OMission.MissionTag tag, int value, int playerId, OPlayer.MoveMode moveMode)
@@ -102,7 +102,7 @@ public class MissionModel
             {
                 if (mission.mission.PlayerId <= 0 || mission.mission.PlayerId == playerId)
                 {
-                    if (mission.mission.moveMode == OPlayer.MoveMode.Default || mission.mission.moveMode == moveMode)
+                    if (mission.mission.moveMode == OPlayer.MoveMode.NotDefined || mission.mission.moveMode == moveMode)
                     {
                         float progress = mission.progress + value;
                         // Progress is capped at the goal so that overshooting never shows more
@@ -169,14 +169,14 @@ public class MissionModel
             completedMissionCount++;
             totalMissions++;
             StatsModel.i.SetField("MissionCounter", completedMissionCount);
-            SocialApi.i.ReportScore(System.Convert.ToInt64(completedMissionCount), "LEADERBOARD_ID_MISSIONS");
+            SocialApi.i.ReportScore(System.Convert.ToInt64(completedMissionCount), SocialApi.LEADERBOARD_MISSIONS_ID);
             if (!skipped)
             {
                 // Progress is a percentage capped at 100; 9 missions gives 90 for the 10-mission
                 // achievement.
-                SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_ID_MISSIONS_10", Mathf.Min(100f, (float)totalMissions / 10f * 100f));
-                SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_ID_MISSIONS_25", Mathf.Min(100f, (float)totalMissions / 25f * 100f));
-                SocialApi.i.ReportAchievementProgress("ACHIEVEMENT_ID_MISSIONS_50", Mathf.Min(100f, (float)totalMissions / 50f * 100f));
+                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION10, Mathf.Min(100f, (float)totalMissions / 10f * 100f));
+                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION25, Mathf.Min(100f, (float)totalMissions / 25f * 100f));
+                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION50, Mathf.Min(100f, (float)totalMissions / 50f * 100f));
             }
         }
 

@@ -11,7 +11,7 @@ using System.Text;
 /// </summary>
 public class NetworkWWW : MonoBehaviour {
 
-    private string url = "https://game-server.example/api/api/";
+    private string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-server.example/api/api/";
 
     [SerializeField]
 	private Action<JSONNode> callback;

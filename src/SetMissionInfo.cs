@@ -56,7 +56,7 @@ public class SetMissionInfo : MonoBehaviour {
 		if ( textTitle != null ){
 			// The counter starts at zero: counter 0 shows "Mission 1".
 			string title = "Mission " + (this.missionInfo.missionCounter+1f);
-			if ( this.missionInfo.mission.moveMode != MissionInfo.MoveMode.NONE ){
+			if ( this.missionInfo.mission.moveMode != OPlayer.MoveMode.NotDefined ){
 				// The move mode's enum name is used as the locale key.
 				title = LocaleModel.i.GetText( this.missionInfo.mission.moveMode.ToString() ) + " " + title;
 			}

@@ -133,6 +133,8 @@ public class UnlockableList : MonoBehaviour
     /// Also the MissionCreated handler. init is true only from Start, which delays the mission
     /// check by 1 s instead of 0.1 s.
     /// </summary>
+    void SetList() { SetList(false); }
+
     void SetList(bool init = false)
     {
 

@@ -193,9 +193,9 @@ public class AdControl : MonoBehaviour
             network = (string)SettingsModel.i.GetField("AdnetworkAndroid" + Mathf.Min(3, this.NetworkCounter), 1);
         }
 
-        // The counter stops at 3, so calls past the third keep reading slot 3. With the counter at
-        // 1 this reads slot 1 and leaves it at 2.
-        this.NetworkCounter = Mathf.Min(3, this.NetworkCounter + 1);
+        // The counter stops at 4, one past slot 3, so calls past the third keep reading slot 3 and
+        // GetCurrentNetwork gives slot 3. With the counter at 1 this reads slot 1 and leaves it at 2.
+        this.NetworkCounter = Mathf.Min(4, this.NetworkCounter + 1);
         return network;
     }
 }

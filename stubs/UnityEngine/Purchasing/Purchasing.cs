@@ -1,7 +1,8 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing). A plain stand-in written for this project: a
 // billing stand-in that answers unpaid. Initialize hands the configured products to the listener;
 // a purchase fails unless a test's own call set UnityPurchasing.StandInPays, and then it issues a
-// receipt of its own and calls ProcessPurchase.
+// receipt of its own and calls ProcessPurchase. A test may also make billing unavailable
+// (StandInAvailable) or have a purchase answered with a forged receipt (StandInForgedReceipt).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -109,13 +110,23 @@ namespace UnityEngine.Purchasing
         // The stand-in's own, host-facing (not the SDK's): whether the store takes payment. False
         // (unpaid) unless a test's own call sets it; StandIn.Reset sets it back to false.
         public static bool StandInPays;
+        // Host-facing too: false makes Initialize answer OnInitializeFailed (a device without billing);
+        // a text set here answers a purchase with that receipt, which the store did not issue (forged).
+        public static bool StandInAvailable = true;
+        public static string StandInForgedReceipt;
         // Every receipt this stand-in issued, in order (cleared by StandIn.Reset).
         internal static readonly List<IssuedReceipt> issued = new List<IssuedReceipt>();
 
-        static UnityPurchasing() { StandIn.Resetting += () => { StandInPays = false; issued.Clear(); }; }
+        static UnityPurchasing() { StandIn.Resetting += () => { StandInPays = false; StandInAvailable = true; StandInForgedReceipt = null; issued.Clear(); }; }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            if (!StandInAvailable)
+            {
+                Debug.Log("Store stand-in (" + builder.storeName + "): purchasing unavailable");
+                listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+                return;
+            }
             var store = new Store(listener, builder);
             Debug.Log("Store stand-in (" + builder.storeName + "): initialized with " + builder.products.Count + " product(s)");
             listener.OnInitialized(store, store);
@@ -140,13 +151,18 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product)
         {
             if (product == null || !product.availableToPurchase) Fail(product, PurchaseFailureReason.ProductUnavailable);
+            else if (UnityPurchasing.StandInForgedReceipt != null)
+            {
+                Debug.Log("Store stand-in: " + product.definition.storeSpecificId + " answered with a receipt it did not issue");
+                Deliver(product, UnityPurchasing.StandInForgedReceipt, null);
+            }
             else if (!UnityPurchasing.StandInPays) Fail(product, PurchaseFailureReason.PaymentDeclined);
             else
             {
                 var receipt = new IssuedReceipt(storeName, product.definition.storeSpecificId, Application.bundleIdentifier);
                 UnityPurchasing.issued.Add(receipt);
                 Debug.Log("Store stand-in: " + receipt.productID + " paid, receipt " + receipt.transactionID);
-                Deliver(product, receipt);
+                Deliver(product, receipt.text, receipt.transactionID);
             }
         }
 
@@ -161,15 +177,15 @@ namespace UnityEngine.Purchasing
             foreach (IssuedReceipt r in UnityPurchasing.issued.ToArray())
             {
                 Product p = products.WithID(r.productID);
-                if (p != null && r.store == storeName && r.bundleId == Application.bundleIdentifier) Deliver(p, r);
+                if (p != null && r.store == storeName && r.bundleId == Application.bundleIdentifier) Deliver(p, r.text, r.transactionID);
             }
             callback?.Invoke(true);
         }
 
-        void Deliver(Product product, IssuedReceipt receipt)
+        void Deliver(Product product, string receipt, string transactionID)
         {
-            product.receipt = receipt.text;
-            product.transactionID = receipt.transactionID;
+            product.receipt = receipt;
+            product.transactionID = transactionID;
             listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
     }

@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using System.Linq;
+using GooglePlayGames;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class MissionTests
+{
+    private int finished;
+
+    public MissionTests()
+    {
+        World.Fresh();
+        EventControl.i.StartListening("MissionFinished", () => finished++);
+    }
+
+    public static void Activate(int id)
+    {
+        foreach (OMission m in AppControl.i.PlayerData.Missions)
+            MissionModel.i.SetField("IsActive", m.id == id, m.id);
+    }
+
+    private static OMission Mission(int id) => AppControl.i.PlayerData.Missions[id - 1];
+    private static float Stat(string field) => (float)StatsModel.i.GetField(field);
+
+    [Fact]
+    public void AReachedGoalFinishesTheMissionAndStartsTheNext()
+    {
+        MissionModel.i.UpdateCurrentMission(OMission.MissionTag.Points, 15, 1, OPlayer.MoveMode.Static);
+        Assert.Equal(10f, Mission(1).Progress);
+
+        MissionInfo next = MissionModel.i.CheckMissionStatus(true);
+
+        Assert.Equal(1, finished);
+        Assert.Equal(1f, Mission(1).Counter);
+        Assert.Equal(2, next.mission.id);
+        Assert.Equal(new[] { 2 }, AppControl.i.PlayerData.Missions.Where(m => m.IsActive).Select(m => m.id));
+        Assert.Equal(1f, Stat("MissionCounter"));
+        Assert.Equal(1L, PlayGamesPlatform.Instance.StandInScores[SocialApi.LEADERBOARD_MISSIONS_ID].Last().value);
+        Assert.Empty(StandIn.Errors);
+    }
+
+    [Theory]
+    [InlineData(1, OMission.MissionTag.Hit, 1, OPlayer.MoveMode.Static, 0)]
+    [InlineData(1, OMission.MissionTag.Points, 3, OPlayer.MoveMode.Move, 4)]
+    [InlineData(4, OMission.MissionTag.SecondsPlayed, 1, OPlayer.MoveMode.Static, 0)]
+    [InlineData(4, OMission.MissionTag.SecondsPlayed, 2, OPlayer.MoveMode.Static, 4)]
+    [InlineData(6, OMission.MissionTag.BeatHighscore, 1, OPlayer.MoveMode.Static, 0)]
+    [InlineData(6, OMission.MissionTag.BeatHighscore, 1, OPlayer.MoveMode.Move, 1)]
+    public void ProgressCountsOnlyForTheTagPlayerAndMode(int id, OMission.MissionTag tag, int player, OPlayer.MoveMode mode, float expected)
+    {
+        Activate(id);
+        MissionModel.i.UpdateCurrentMission(tag, 4, player, mode);
+        Assert.Equal(expected, Mission(id).Progress);
+    }
+
+    [Fact]
+    public void AMissionFinishesOnceAndTheNextComesWhenAsked()
+    {
+        MissionModel.i.SetField("Progress", 10, 1);
+        MissionModel.i.CheckMissionStatus();
+        MissionModel.i.CheckMissionStatus();
+
+        Assert.Equal(1, finished);
+        Assert.Equal(1f, Mission(1).Counter);
+        Assert.True(Mission(1).IsActive);
+        Assert.Equal(2, MissionModel.i.CheckMissionStatus(true).mission.id);
+    }
+
+    [Fact]
+    public void ASkipRaisesTheCountersAndMovesOnExceptOnTheLastMission()
+    {
+        MissionModel.i.SkipMission();
+
+        Assert.Equal((1f, 1f), (Mission(1).Counter, Mission(1).Skips));
+        Assert.Equal((1f, 1f), (Stat("MissionSkips"), Stat("MissionCounter")));
+        Assert.True(Mission(2).IsActive);
+
+        Activate(20);
+        MissionModel.i.SkipMission();
+        Assert.Equal(20, MissionModel.i.CreateMission().mission.id);
+        Assert.Equal((0f, 1f), (Mission(20).Counter, Stat("MissionSkips")));
+        Assert.Equal(1f, Stat("MissionCounter"));
+    }
+
+    [Theory]
+    [InlineData(1, 2, "Score 20 points in one game (0/20).")]
+    [InlineData(4, 0, "Stay 20 seconds in one game with Player 2 (0/20).")]
+    [InlineData(5, 0, "Start a game with a perfect hit.")]
+    [InlineData(7, 0, "Beat the best of the day (42).")]
+    [InlineData(19, 1, "Catch 4.5 pieces within 30 seconds (0/4.5).")]
+    public void TheDescriptionShowsTheGrownGoalAndItsValues(int id, float counter, string expected)
+    {
+        StatsModel.i.SetField("HighscoreDaily", 42);
+        MissionModel.i.SetField("Counter", counter, id);
+        Activate(id);
+        Assert.Equal(expected, MissionModel.i.GetMissionInfo().description);
+    }
+}
+
+/// <summary>
+/// A round reduced to what the mission paths read: a GameControl with a counter text, a finish
+/// banner, a game canvas and one piece.
+/// </summary>
+public class RoundMissionTests
+{
+    private GameControl game;
+    private Collectable[] pieces = new Collectable[2];
+    private ShowFinishedMission banner;
+
+    public RoundMissionTests()
+    {
+        World.Fresh();
+    }
+
+    private void StartRound(int missionId, int playerId = 1)
+    {
+        MissionTests.Activate(missionId);
+        StandIn.RunFrames(2);
+        foreach (OPlayer p in AppControl.i.PlayerData.Players)
+            PlayerModel.i.SetField("IsActive", p.id == playerId, p.id);
+        StandIn.RegisterAsset("Prefabs/Players/Player" + playerId + "Static", StandIn.NewPrefab("Player"));
+        StandIn.Build(() =>
+        {
+            game = new GameObject("GameControl").AddComponent<GameControl>();
+            game.gameCanvas = new GameObject("GameCanvas").transform;
+            GameObject box = new GameObject("CounterBox"), counter = new GameObject("Counter"), b = new GameObject("Banner");
+            counter.transform.SetParent(box.transform);
+            game.CounterText = counter.AddComponent<TextMeshPro>();
+            GameObject title = new GameObject("Title"), desc = new GameObject("Desc");
+            title.transform.SetParent(b.transform);
+            desc.transform.SetParent(b.transform);
+            banner = game.MissionFinish = b.AddComponent<ShowFinishedMission>();
+            banner.Title = title.AddComponent<TextMeshPro>();
+            banner.Desc = desc.AddComponent<TextMeshPro>();
+            for (int n = 0; n < 2; n++)
+            {
+                GameObject pot = new GameObject("Pot"), piece = new GameObject("Piece");
+                piece.transform.SetParent(pot.transform);
+                pieces[n] = piece.AddComponent<Collectable>();
+                piece.AddComponent<CollectableMove2>().enabled = false;
+            }
+        });
+        StandIn.Step();
+    }
+
+    [Fact]
+    public void SecondsCountOnceAPointIsScored()
+    {
+        StartRound(4, 2);
+        Assert.Equal("0/20", game.CounterText.text);
+        StandIn.Run(2);
+        Assert.Equal(0f, MissionModel.i.GetMissionInfo().progress);
+
+        game.score = 1;
+        StandIn.Run(3);
+
+        Assert.Equal(3f, MissionModel.i.GetMissionInfo().progress);
+        Assert.Equal("3/20", game.CounterText.text);
+        Assert.Empty(StandIn.Errors);
+    }
+
+    [Fact]
+    public void CatchesCountOnlyWithinTheSeconds()
+    {
+        StartRound(19);
+        Assert.Equal("0/30", game.CounterText.text);
+        pieces[0].PlayPickup();
+        StandIn.Run(31);
+        pieces[1].PlayPickup();
+
+        Assert.Equal(1f, MissionModel.i.GetMissionInfo().progress);
+        Assert.Equal("30/30", game.CounterText.text);
+        Assert.Equal(new Color32(255, 0, 0, 255), (Color32)game.CounterText.color);
+    }
+
+    [Theory]
+    [InlineData(1, 4, 0)]
+    [InlineData(2, 0, 1)]
+    public void AnUnfinishedGameMissionIsResetAtTheEndOfTheRound(int id, float progress, float expected)
+    {
+        MissionModel.i.SetField("Progress", progress, id);
+        StartRound(id);
+        game.GameOver();
+        StandIn.Run(1);
+        Assert.Equal(expected, MissionModel.i.GetMissionInfo().progress);
+        Assert.True(game.gameCanvas == null);
+    }
+
+    [Fact]
+    public void AFinishedMissionShowsItsBannerBeforeGameOver()
+    {
+        StartRound(1);
+        MissionModel.i.UpdateCurrentMission(OMission.MissionTag.Points, 10, 1, OPlayer.MoveMode.Static);
+        game.GameOver();
+        StandIn.Run(1);
+
+        Assert.True(banner.gameObject.activeSelf);
+        Assert.Equal("Mission accomplished", banner.Title.text);
+        Assert.True(game.gameCanvas != null);
+
+        StandIn.Run(2);
+        Assert.True(game.gameCanvas == null);
+        Assert.Equal(10f, MissionModel.i.GetMissionInfo().progress);
+        Assert.Empty(StandIn.Errors);
+    }
+}

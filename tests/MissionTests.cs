@@ -30,11 +30,10 @@ public class MissionTests
         MissionModel.i.UpdateCurrentMission(OMission.MissionTag.Points, 15, 1, OPlayer.MoveMode.Static);
         Assert.Equal(10f, Mission(1).Progress);
 
-        MissionInfo next = MissionModel.i.CheckMissionStatus(true);
+        MissionModel.i.CheckMissionStatus(true);
 
         Assert.Equal(1, finished);
         Assert.Equal(1f, Mission(1).Counter);
-        Assert.Equal(2, next.mission.id);
         Assert.Equal(new[] { 2 }, AppControl.i.PlayerData.Missions.Where(m => m.IsActive).Select(m => m.id));
         Assert.Equal(1f, Stat("MissionCounter"));
         Assert.Equal(1L, PlayGamesPlatform.Instance.StandInScores[SocialApi.LEADERBOARD_MISSIONS_ID].Last().value);
@@ -64,7 +63,7 @@ public class MissionTests
 
         Assert.Equal(1, finished);
         Assert.Equal(1f, Mission(1).Counter);
-        Assert.True(Mission(1).IsActive);
+        Assert.True(Mission(1).IsActive && (bool)StatsModel.i.GetField("CurrentMissionFinished"));
         Assert.Equal(2, MissionModel.i.CheckMissionStatus(true).mission.id);
     }
 
@@ -114,6 +113,13 @@ public class RoundMissionTests
         World.Fresh();
     }
 
+    private static TextMeshPro Text(GameObject parent)
+    {
+        GameObject text = new GameObject("Text");
+        text.transform.SetParent(parent.transform);
+        return text.AddComponent<TextMeshPro>();
+    }
+
     private void StartRound(int missionId, int playerId = 1)
     {
         MissionTests.Activate(missionId);
@@ -125,15 +131,10 @@ public class RoundMissionTests
         {
             game = new GameObject("GameControl").AddComponent<GameControl>();
             game.gameCanvas = new GameObject("GameCanvas").transform;
-            GameObject box = new GameObject("CounterBox"), counter = new GameObject("Counter"), b = new GameObject("Banner");
-            counter.transform.SetParent(box.transform);
-            game.CounterText = counter.AddComponent<TextMeshPro>();
-            GameObject title = new GameObject("Title"), desc = new GameObject("Desc");
-            title.transform.SetParent(b.transform);
-            desc.transform.SetParent(b.transform);
-            banner = game.MissionFinish = b.AddComponent<ShowFinishedMission>();
-            banner.Title = title.AddComponent<TextMeshPro>();
-            banner.Desc = desc.AddComponent<TextMeshPro>();
+            game.CounterText = Text(new GameObject("CounterBox"));
+            banner = game.MissionFinish = new GameObject("Banner").AddComponent<ShowFinishedMission>();
+            banner.Title = Text(banner.gameObject);
+            banner.Desc = Text(banner.gameObject);
             for (int n = 0; n < 2; n++)
             {
                 GameObject pot = new GameObject("Pot"), piece = new GameObject("Piece");

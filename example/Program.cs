@@ -29,7 +29,7 @@ public static class Program
             Console.WriteLine(field + ": " + StatsModel.i.GetField(field, 1));
         MissionInfo mission = MissionModel.i.GetMissionInfo();
         if (mission != null)
-            Console.WriteLine("Mission " + (mission.missionCounter + 1) + ": " + mission.description + " (" + mission.progress + "/" + mission.goal + ")");
+            Console.WriteLine("Mission " + (mission.missionCounter + 1) + " (" + mission.progress + "/" + mission.goal + "): " + mission.description);
         foreach (Exception e in StandIn.Errors)
             Console.WriteLine("Error: " + e);
         return StandIn.Errors.Count == 0 ? 0 : 1;

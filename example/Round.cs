@@ -28,12 +28,19 @@ public static class Round
     }
 
     /// <summary>Boots the game, opens the main menu and clicks Play; on a first start it pages
-    /// through the tutorial and clicks its Start button. Returns when the level runs.</summary>
+    /// through the tutorial and clicks its Start button (and the move tutorial's when Move is
+    /// first unlocked). Returns when the level runs.</summary>
     public static GameControl Start()
     {
         AppControl app = AppControl.i;
         StepUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
         StandIn.Run(0.5f);
+        if (SceneManager.GetActiveScene().name == "TutorialMove")
+        {
+            Click("Start");
+            StepUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
+            StandIn.Run(0.5f);
+        }
         Click("Play");
         StepUntil(() => SceneManager.GetActiveScene().name != "MainMenu");
         if (SceneManager.GetActiveScene().name == "Tutorial")
@@ -59,13 +66,13 @@ public static class Round
     }
 
     /// <summary>Jumps (Fire1) and lets the ball reach the current piece so that the piece's centre
-    /// is offset from the contact by x (and by 0.3 upwards: a hit from below).</summary>
-    public static Collectable Catch(float x)
+    /// is offset from the contact by x and y (0.3 upwards: a hit from below).</summary>
+    public static Collectable Catch(float x, float y = 0.3f)
     {
         Collectable piece = Piece();
         StandIn.Press("Fire1");
         StandIn.Step();
-        StandIn.Collide(Ball.gameObject, piece.gameObject, (Vector2)piece.transform.position - new Vector2(x, 0.3f));
+        StandIn.Collide(Ball.gameObject, piece.gameObject, (Vector2)piece.transform.position - new Vector2(x, y));
         StandIn.Run(0.2f);
         return piece;
     }

@@ -296,7 +296,7 @@ public static class Scenes
         t.ButtonStart = Btn("Start", null, t.EndTutorial);
     }
 
-    static void Level1()
+    public static void Level1()
     {
         CameraAndEvents();
         GameObject top = Box("TopBorder", null, "TopBorder", 0, 5f, 12, 0.5f, true);

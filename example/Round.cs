@@ -46,7 +46,7 @@ public static class Round
         if (SceneManager.GetActiveScene().name == "Tutorial")
         {
             StandIn.Run(1f);
-            while (GameObject.Find("Start") == null) { Click("Next"); StandIn.Run(1.1f); }
+            for (int page = 0; page < 20 && GameObject.Find("Start") == null; page++) { Click("Next"); StandIn.Run(1.1f); }
             Click("Start");
         }
         StepUntil(() => Game != null && Ball != null);

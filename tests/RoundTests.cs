@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
@@ -155,22 +154,18 @@ public class RoundTests
     {
         StatsModel.i.SetField("HighscoreStatic", 4f);
         StatsModel.i.SetField("HighscoreDailyStatic", 6f);
-        Begin(null, Scenes.Geschenk);
-        TextWriter console = Console.Out;
-        StringWriter screen = new StringWriter();
-        Console.SetOut(screen);
-        StandIn.EchoTexts = true;
-        try
-        {
-            Catches(0f, 0f, 0f);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        GameControl game = Begin(null, Scenes.Geschenk);
 
-        string[] shown = screen.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[ScoreDesc]")).ToArray();
-        Assert.Equal(new[] { "[ScoreDesc] " + LocaleModel.i.GetText("Highscore"), "[ScoreDesc] " + LocaleModel.i.GetText("Tagesbestleistung") }, shown);
+        // the score goes 5, 8, 12; the line is blanked after each catch to see what each one shows
+        string[] shown = new[] { 0f, 0f, 0f }.Select(x =>
+        {
+            Round.CatchAndLand(x);
+            string text = game.scoreUpdate.DescText.text;
+            game.scoreUpdate.DescText.text = "";
+            return text;
+        }).ToArray();
+
+        Assert.Equal(new[] { LocaleModel.i.GetText("Highscore"), LocaleModel.i.GetText("Tagesbestleistung"), "" }, shown);
     }
 
     [Fact]

@@ -86,8 +86,8 @@ public class UnlockableList : MonoBehaviour
 
                 }
 
-                // if player mode is different from mission mode
-                if (currentMission.mission.moveMode != currentPlayer.CurrentMode)
+                // if the mission has a mode and the player's is different
+                if (currentMission.mission.moveMode != OPlayer.MoveMode.NotDefined && currentMission.mission.moveMode != currentPlayer.CurrentMode)
                 {
                     // Goes through the event so ToggleMoveMode animates the toggle before flipping
                     // it.

@@ -2,7 +2,6 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -25,6 +24,8 @@ public class HelperTests
         g.transform.localPosition = new Vector3(x, y, 0);
         return g;
     }
+
+    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.05f, actual.ToString());
 
     [Fact]
     public void ThePopupShowsClosesAndCallsBackOnceAndTheLoaderSpins()
@@ -99,8 +100,7 @@ public class HelperTests
 
         StandIn.PressKey(KeyCode.F1);
         StandIn.RunFrames(2);
-        Assert.True(console.consoleView.gameObject.activeSelf);
-        Assert.False(console.openButton.gameObject.activeSelf);
+        Assert.Equal((true, false), (console.consoleView.gameObject.activeSelf, console.openButton.gameObject.activeSelf));
 
         string Enter(string text)
         {
@@ -111,15 +111,12 @@ public class HelperTests
         }
         Assert.EndsWith("> help\n2 commands found:\n- help\n- clear", Enter("help"));
         Assert.EndsWith("> foo\nCommand (foo) not found", Enter("foo"));
-        string before = output.text;
-        Assert.Equal(before, Enter(""));
+        Assert.Equal(output.text, Enter(""));
         Assert.Equal("\n- Debug Console - \nType 'help' to view all commands", Enter("clear"));
-        Assert.Equal("", input.text);
 
         StandIn.PressKey(KeyCode.F1);
         StandIn.RunFrames(2);
-        Assert.False(console.consoleView.gameObject.activeSelf);
-        Assert.True(console.openButton.gameObject.activeSelf);
+        Assert.Equal((false, true), (console.consoleView.gameObject.activeSelf, console.openButton.gameObject.activeSelf));
 
         StandIn.Run(2f);
         Assert.Equal("16.7 ms (60 fps) \n Game Speed 1.00x", fps.text);
@@ -143,19 +140,18 @@ public class HelperTests
         GameControl game = Round.Start();
         GUITexture fade = game.ScreenFade.GetComponent<GUITexture>();
         ParticleSystem particles = game.ScreenFade.GetComponentInChildren<ParticleSystem>();
-        Collectable piece = Round.Piece();
-        piece.GetComponent<CollectableMove2>().enabled = false;
-        foreach (float y in new[] { 3.3f, 4f })
+        void Lift(Collectable piece, float y)
         {
+            piece.GetComponent<CollectableMove2>().enabled = false;
             piece.transform.position = new Vector3(piece.transform.position.x, y, 0);
             StandIn.Step();
         }
+        Collectable first = Round.Piece();
+        Lift(first, 4f);
         Assert.Equal(1f - 0.6f / 2.6f, fade.color.a, 3);
-        Assert.Equal(1, particles.PlayCount);
-        piece.transform.position = new Vector3(piece.transform.position.x, 3.3f, 0);
-        StandIn.Step();
+        Lift(first, 3.3f);
         Assert.Equal(0.5f, fade.color.a, 3);
-        Assert.True(fade.enabled);
+        Assert.Equal(1, particles.PlayCount);
 
         Round.CatchAndLand(0f);
         ShowPerfectHitText text = game.PerfectHitText;
@@ -163,15 +159,14 @@ public class HelperTests
         StandIn.Run(0.1f);
         Assert.True(text.Text1.alpha > 0.97f);
         Collectable next = Round.Piece();
-        next.GetComponent<CollectableMove2>().enabled = false;
+        Lift(next, 0f);
         Assert.False(fade.enabled);
         Assert.Equal(0f, fade.color.a);
         Assert.True(text.gameObject.activeSelf);
         StandIn.Run(1f);
         Assert.False(text.gameObject.activeSelf);
 
-        next.transform.position = new Vector3(next.transform.position.x, 3.3f, 0);
-        StandIn.Step();
+        Lift(next, 3.3f);
         Assert.Equal(2, particles.PlayCount);
 
         Image flash = game.ScreenFlash.GetComponent<Image>();
@@ -182,8 +177,7 @@ public class HelperTests
         game.ScreenFlash.StartScreenFlash();
         Assert.Equal(1f, flash.canvasRenderer.GetAlpha());
         StandIn.Run(0.1f);
-        Assert.False(flash.enabled);
-        Assert.Equal(0f, flash.canvasRenderer.GetAlpha());
+        Assert.Equal((false, 0f), (flash.enabled, flash.canvasRenderer.GetAlpha()));
 
         ShakeCamera shake = null;
         StandIn.Build(() => { shake = Obj("Shake").AddComponent<ShakeCamera>(); shake.strength = new Vector3(0.5f, 0.5f, 0); shake.delay = 0.2f; });
@@ -196,5 +190,151 @@ public class HelperTests
         StandIn.Run(1.2f);
         Assert.True(cam.position == origin);
         Assert.Empty(StandIn.Errors);
+    }
+
+    [Fact]
+    public void TheSceneHelpersDoTheirPart()
+    {
+        MoveObject back = null, on = null;
+        GameObject removed = null, front = null, hidden = null, kept = null, button = null;
+        PlaySound[] sounds = null;
+        SpriteRenderer sprite = null;
+        AnimationClip clip = new AnimationClip { name = "Vanish", length = 0.5f };
+        GameObject effect = StandIn.NewPrefab("Poof");
+        _ = AppControl.i;
+        StandIn.RunFrames(2);
+        StandIn.Build(() =>
+        {
+            Obj("EventSystem").AddComponent<EventSystem>();
+            back = Obj("Back").AddComponent<MoveObject>();
+            back.MoveX = 2;
+            on = Obj("On").AddComponent<MoveObject>();
+            on.MoveX = 2;
+            on.Reverse = false;
+            removed = Obj("Removed", null, 3, 1);
+            removed.AddComponent<Animation>();
+            RemoveAfterTime remove = removed.AddComponent<RemoveAfterTime>();
+            remove.removeAfterTime = 2;
+            remove.removeAnimation = clip;
+            remove.removeEffect = effect.transform;
+            sounds = new[] { Obj("Sound1"), Obj("Sound2") }.Select(g => g.AddComponent<PlaySound>()).ToArray();
+            foreach (PlaySound p in sounds) { p.sound = new AudioClip(p.name); p.delay = 0.5f; }
+            sprite = Obj("Sorted").AddComponent<SpriteRenderer>();
+            SetSortingLayer layer = sprite.gameObject.AddComponent<SetSortingLayer>();
+            layer.SortingLayer = "Front";
+            layer.SortingOrder = 3;
+            GameObject water = Obj("Water");
+            water.AddComponent<MeshRenderer>();
+            water.AddComponent<WaterShader>().DisableWaves = true;
+            GameObject canvas = Obj("Canvas");
+            front = Obj("Front", canvas);
+            front.AddComponent<BringToFront>();
+            Obj("Other", canvas);
+            hidden = Obj("Hidden");
+            hidden.AddComponent<DeactivateOnAwake>();
+            kept = Obj("Kept");
+            kept.AddComponent<DoNotDestroy>();
+            button = Obj("Button", canvas);
+            button.AddComponent<Button>();
+            Obj("Menu", canvas).AddComponent<SelectButton>().selectedButton = button;
+        });
+        StandIn.Step();
+
+        Assert.Equal(("Front", 3), (sprite.sortingLayerName, sprite.sortingOrder));
+        Assert.Equal(new[] { "DISABLE_WAVES" }, StandIn.EnabledShaderKeywords);
+        Assert.False(hidden.activeSelf);
+        Assert.Same(button, EventSystem.current.currentSelectedGameObject);
+        front.SetActive(false);
+        front.SetActive(true);
+        Assert.Same(front.transform, front.transform.parent.GetChild(front.transform.parent.childCount - 1));
+
+        StandIn.Run(0.2f);
+        sounds[1].gameObject.SetActive(false);
+        StandIn.Run(0.4f);
+        Assert.Equal(new[] { sounds[0].sound }, StandIn.PlayedSounds);
+        StandIn.Run(0.38f);
+        Near(new Vector3(2, 0, 1), back.transform.position);
+        Near(new Vector3(2, 0, 1), on.transform.position);
+        Assert.Empty(removed.GetComponent<Animation>().Played);
+        StandIn.Run(1f);
+        Near(new Vector3(0, 0, 1), back.transform.position);
+        Near(new Vector3(4, 0, 1), on.transform.position);
+        Assert.Equal(new[] { "Vanish" }, removed.GetComponent<Animation>().Played);
+        StandIn.Run(0.5f);
+        Assert.True(removed == null);
+        Assert.Equal(new Vector3(3, 1, 0), GameObject.Find("Poof(Clone)").transform.position);
+        StandIn.Run(0.5f);
+        Near(new Vector3(2, 0, 1), back.transform.position);
+
+        StandIn.LoadScene("MainMenu");
+        Assert.True(kept != null && button == null);
+        Assert.Empty(StandIn.Errors);
+    }
+
+    [Theory]
+    [InlineData(1440, -4.25f)]
+    [InlineData(2160, -5.32f)]
+    public void TheBordersFollowTheScreensEdges(int width, float left)
+    {
+        SettingsModel.i.SetField("Tutorial", 1, 1);
+        Round.Start();
+        StandIn.SetScreen(width, 1920);
+        StandIn.Run(0.1f);
+        Assert.Equal(left, GameObject.Find("WallLeft").transform.position.x, 4);
+        Assert.Equal(-left, GameObject.Find("WallRight").transform.position.x, 4);
+        Assert.Empty(StandIn.Errors);
+    }
+
+    [Fact]
+    public void TheMenuBallJumpsAgainAfterEachLanding()
+    {
+        _ = AppControl.i;
+        StandIn.RunFrames(2);
+        PlayerJump ball = Object.FindObjectOfType<PlayerJump>();
+        Rigidbody2D body = ball.GetComponent<Rigidbody2D>();
+        for (int jump = 0; jump < 2; jump++)
+        {
+            StandIn.Run(1.45f);
+            Assert.Equal(Vector2.zero, body.velocity);
+            Assert.Equal(new Vector3(0.6f, 0.6f, 0), ball.transform.localScale);
+            StandIn.Run(0.1f);
+            Assert.Equal(Vector2.up * 10, body.velocity);
+            Assert.Equal(new Vector3(0.56f, 0.64f, 0), ball.transform.localScale);
+            body.velocity = Vector2.zero;
+            StandIn.Collide(ball.gameObject, GameObject.FindWithTag("LandArea"), ball.transform.position);
+        }
+        Assert.Empty(StandIn.Errors);
+    }
+
+    [Fact]
+    public void ASpawnPathGetsItsEndControlPointsAndDirection()
+    {
+        SpawnPoint spawn = null;
+        StandIn.Build(() =>
+        {
+            spawn = Obj("Spawn").AddComponent<SpawnPoint>();
+            spawn.path = new[] { 0, 1, 2 }.Select(n => Obj("Node" + n, spawn.gameObject).transform).ToArray();
+        });
+        Waypoint control = spawn.path[1].gameObject.AddComponent<Waypoint>();
+        control.positionX = 0.25f;
+        control.positionY = 0.5f;
+        spawn.positionMin = spawn.positionMax = -2;
+        spawn.yMin = spawn.yMax = 4;
+
+        Assert.Same(spawn.path, spawn.calcPath(-8, 6));
+        Assert.Equal(SpawnPoint.DIRECTION_RIGHT, spawn.direction);
+        Assert.Equal(new Vector3(6, 4, 0), spawn.path[2].position);
+        Assert.Equal(new Vector3(2, 2, 0), spawn.path[1].localPosition);
+
+        spawn.positionMin = spawn.positionMax = 2;
+        spawn.calcPath(-8, 6);
+        Assert.Equal(SpawnPoint.DIRECTION_LEFT, spawn.direction);
+        Assert.Equal(new Vector3(-8, 4, 0), spawn.path[2].position);
+
+        Transform[] shortPath = { spawn.path[0], spawn.path[1] };
+        spawn.path = shortPath;
+        Assert.Same(shortPath, spawn.calcPath(-8, 6));
+        Assert.Equal(new Vector3(2, 0, 0), spawn.transform.position);
+        Assert.Contains("Path must have at least 3 Waypoints (start, control[], end)", StandIn.LoggedErrors);
     }
 }

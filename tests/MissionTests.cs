@@ -15,7 +15,7 @@ public class MissionTests
         EventControl.i.StartListening("MissionFinished", () => finished++);
     }
 
-    public static void Activate(int id)
+    internal static void Activate(int id)
     {
         foreach (OMission m in AppControl.i.PlayerData.Missions)
             MissionModel.i.SetField("IsActive", m.id == id, m.id);

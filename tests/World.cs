@@ -17,6 +17,8 @@ public static class World
     public static void Fresh()
     {
         DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        // no request leaves this machine: a test that wants the server starts it (Services.Server)
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/api/api/");
         Restart();
     }
 

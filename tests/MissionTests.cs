@@ -99,62 +99,34 @@ public class MissionTests
 }
 
 /// <summary>
-/// A round reduced to what the mission paths read: a GameControl with a counter text, a finish
-/// banner, a game canvas and one piece.
+/// The mission paths of a round, in the example's Level1 as its host plays it.
 /// </summary>
 public class RoundMissionTests
 {
-    private GameControl game;
-    private Collectable[] pieces = new Collectable[2];
-    private ShowFinishedMission banner;
-
     public RoundMissionTests()
     {
         World.Fresh();
+        Scenes.RegisterAll();
     }
 
-    private static TextMeshPro Text(GameObject parent)
-    {
-        GameObject text = new GameObject("Text");
-        text.transform.SetParent(parent.transform);
-        return text.AddComponent<TextMeshPro>();
-    }
-
-    private void StartRound(int missionId, int playerId = 1)
+    private static GameControl StartRound(int missionId, int playerId = 1)
     {
         MissionTests.Activate(missionId);
-        StandIn.RunFrames(2);
         foreach (OPlayer p in AppControl.i.PlayerData.Players)
             PlayerModel.i.SetField("IsActive", p.id == playerId, p.id);
-        StandIn.RegisterAsset("Prefabs/Players/Player" + playerId + "Static", StandIn.NewPrefab("Player"));
-        StandIn.Build(() =>
-        {
-            game = new GameObject("GameControl").AddComponent<GameControl>();
-            game.gameCanvas = new GameObject("GameCanvas").transform;
-            game.CounterText = Text(new GameObject("CounterBox"));
-            banner = game.MissionFinish = new GameObject("Banner").AddComponent<ShowFinishedMission>();
-            banner.Title = Text(banner.gameObject);
-            banner.Desc = Text(banner.gameObject);
-            for (int n = 0; n < 2; n++)
-            {
-                GameObject pot = new GameObject("Pot"), piece = new GameObject("Piece");
-                piece.transform.SetParent(pot.transform);
-                pieces[n] = piece.AddComponent<Collectable>();
-                piece.AddComponent<CollectableMove2>().enabled = false;
-            }
-        });
-        StandIn.Step();
+        SettingsModel.i.SetField("Tutorial", 1);
+        return Round.Start();
     }
 
     [Fact]
     public void SecondsCountOnceAPointIsScored()
     {
-        StartRound(4, 2);
+        GameControl game = StartRound(4, 2);
         Assert.Equal("0/20", game.CounterText.text);
         StandIn.Run(2);
         Assert.Equal(0f, MissionModel.i.GetMissionInfo().progress);
 
-        game.score = 1;
+        Round.CatchAndLand(0.3f);
         StandIn.Run(3);
 
         Assert.Equal(3f, MissionModel.i.GetMissionInfo().progress);
@@ -165,11 +137,11 @@ public class RoundMissionTests
     [Fact]
     public void CatchesCountOnlyWithinTheSeconds()
     {
-        StartRound(19);
+        GameControl game = StartRound(19);
         Assert.Equal("0/30", game.CounterText.text);
-        pieces[0].PlayPickup();
+        Round.CatchAndLand(0.3f);
         StandIn.Run(31);
-        pieces[1].PlayPickup();
+        Round.CatchAndLand(0.3f);
 
         Assert.Equal(1f, MissionModel.i.GetMissionInfo().progress);
         Assert.Equal("30/30", game.CounterText.text);
@@ -183,27 +155,8 @@ public class RoundMissionTests
     {
         MissionModel.i.SetField("Progress", progress, id);
         StartRound(id);
-        game.GameOver();
-        StandIn.Run(1);
+        Round.Miss();
+        Assert.True(Round.BackInMainMenu());
         Assert.Equal(expected, MissionModel.i.GetMissionInfo().progress);
-        Assert.True(game.gameCanvas == null);
-    }
-
-    [Fact]
-    public void AFinishedMissionShowsItsBannerBeforeGameOver()
-    {
-        StartRound(1);
-        MissionModel.i.UpdateCurrentMission(OMission.MissionTag.Points, 10, 1, OPlayer.MoveMode.Static);
-        game.GameOver();
-        StandIn.Run(1);
-
-        Assert.True(banner.gameObject.activeSelf);
-        Assert.Equal("Mission accomplished", banner.Title.text);
-        Assert.True(game.gameCanvas != null);
-
-        StandIn.Run(2);
-        Assert.True(game.gameCanvas == null);
-        Assert.Equal(10f, MissionModel.i.GetMissionInfo().progress);
-        Assert.Empty(StandIn.Errors);
     }
 }

@@ -9,7 +9,7 @@ public class AdTests
     public AdTests()
     {
         World.Fresh();
-        AdPrefabs.Register();
+        Scenes.RegisterAll();
     }
 
     static void Order(string os, params string[] networks)

@@ -14,7 +14,7 @@ public class PremiumTests : IDisposable
     public PremiumTests()
     {
         World.Fresh();
-        Services.RegisterPopupAndLoading();
+        Scenes.RegisterAll();
         server = Services.Server();
     }
 

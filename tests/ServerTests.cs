@@ -12,7 +12,7 @@ public class ServerRequestTests : IDisposable
     public ServerRequestTests()
     {
         World.Fresh();
-        Services.RegisterPopupAndLoading();
+        Scenes.RegisterAll();
         server = Services.Server();
     }
 
@@ -35,7 +35,7 @@ public class ServerRequestTests : IDisposable
         Assert.Equal(("/api/api/index.php", "payment", "startPurchase"), (got.Path, got.Api, got.F));
         JSONNode userinfo = JSON.Parse(got.UserInfo);
         Assert.Equal(new[] { "env", "os", "language", "app_id", "uuid", "premium", "device_string", "app_version" }, userinfo.AsObject.Keys);
-        Assert.Equal(("dev", "android", "0", "1"), ((string)userinfo["env"], (string)userinfo["os"], (string)userinfo["premium"], (string)userinfo["app_version"]));
+        Assert.Equal(("live", "android", "0", "1"), ((string)userinfo["env"], (string)userinfo["os"], (string)userinfo["premium"], (string)userinfo["app_version"]));
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, (string)userinfo["uuid"]);
         Assert.Equal("{\"productId\":\"p1\",\"count\":\"5\",\"flag\":\"True\"}", got.Data);
         Assert.Equal(got.Answer, answer.ToString());

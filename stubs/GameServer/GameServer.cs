@@ -61,6 +61,7 @@ public class GameServer
             catch (Exception) { return; }   // closed by Stop
             using (HttpListenerResponse response = context.Response)
             {
+                response.KeepAlive = false;   // one request per connection: no reuse of a closing one
                 string answer = Answer(context.Request);
                 if (answer == null)
                 {

@@ -64,11 +64,12 @@ public class SpawnPotTests
     public SpawnPotTests()
     {
         World.Fresh();
+        Scenes.RegisterAll();
         app = AppControl.i;
-        a = World.CollectablePrefab("A", Collectable.CollectableType.normal);
-        b = World.CollectablePrefab("B", Collectable.CollectableType.sweet);
-        c = World.CollectablePrefab("C", Collectable.CollectableType.hard);
-        gift = World.CollectablePrefab("Gift", Collectable.CollectableType.geschenk);
+        a = Scenes.Normal;
+        b = Scenes.Sweet;
+        c = Scenes.Hard;
+        gift = Scenes.Geschenk;
     }
 
     [Fact]

@@ -38,23 +38,11 @@ public static class World
         StandIn.RegisterScene("MainMenu", () => new GameObject("MainMenu"));
     }
 
-    public static GameObject AppControlPrefab()
+    static GameObject AppControlPrefab()
     {
         GameObject prefab = StandIn.NewPrefab("AppControl");
         AppControl app = prefab.AddComponent<AppControl>();
         app.env = AppControl.Environment.dev;
-        return prefab;
-    }
-
-    /// <summary>
-    /// A collectable prefab as the levels hold them: a parent with the Collectable on child 0.
-    /// </summary>
-    public static GameObject CollectablePrefab(string name, Collectable.CollectableType type)
-    {
-        GameObject prefab = StandIn.NewPrefab(name);
-        GameObject child = new GameObject(name + "Sprite");
-        child.transform.SetParent(prefab.transform);
-        child.AddComponent<Collectable>().collectableType = type;
         return prefab;
     }
 }

@@ -38,7 +38,7 @@ public static class World
         StandIn.RegisterScene("MainMenu", () => new GameObject("MainMenu"));
     }
 
-    static GameObject AppControlPrefab()
+    public static GameObject AppControlPrefab()
     {
         GameObject prefab = StandIn.NewPrefab("AppControl");
         AppControl app = prefab.AddComponent<AppControl>();

@@ -264,6 +264,7 @@ public class AppControl : MonoBehaviour
     public void GotoMainMenu()
     {
         PlayerDataSave();
+        Time.timeScale = 1;
         SceneManager.LoadScene("MainMenu");
     }
 

@@ -14,7 +14,7 @@ public class PauseGame : MonoBehaviour
 	}
 
 	public void Pause(){
-		if (prevTimeScale != 0) {
+		if (Time.timeScale != 0) {
 			prevTimeScale = Time.timeScale;
 		}
 		Time.timeScale = 0;

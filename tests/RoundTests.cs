@@ -111,6 +111,31 @@ public class RoundTests
         Assert.Empty(StandIn.Errors);
     }
 
+    [Fact]
+    public void TheMenuButtonOfThePauseScreenOpensTheMainMenuRunning()
+    {
+        Begin();
+        StandIn.Press("Cancel");
+        StandIn.Step();
+        Assert.Equal(0f, Time.timeScale);
+
+        StandIn.Click(GameObject.Find("Menu").GetComponent<UnityEngine.UI.Button>());
+        Assert.True(Round.BackInMainMenu());
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void PauseGamePausedTwiceResumesToTheScaleBeforeTheFirstPause()
+    {
+        Begin();
+        PauseGame pause = new GameObject("Pause").AddComponent<PauseGame>();
+        Time.timeScale = 0.5f;
+        pause.Pause();
+        pause.Pause();
+        pause.Resume();
+        Assert.Equal(0.5f, Time.timeScale);
+    }
+
     /// <summary>Every piece is worth 1, a perfect hit 1 more, plus the chain's multiplier (+0, +1,
     /// ...) and 3 for a perfect first catch.</summary>
     [Theory]

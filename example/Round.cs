@@ -22,9 +22,9 @@ public static class Round
         return done();
     }
 
-    static void Click(string button)
+    public static bool Click(string button)
     {
-        StandIn.Click(GameObject.Find(button).GetComponent<Button>());
+        return StandIn.Click(GameObject.Find(button).GetComponent<Button>());
     }
 
     /// <summary>Boots the game, opens the main menu and clicks Play; on a first start it pages

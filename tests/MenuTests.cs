@@ -26,7 +26,6 @@ public class MenuTests
     static float Alpha(Transform t) => t.GetComponent<SpriteRenderer>().color.a;
     static float ContentX => Find("Content").transform.localPosition.x;
     static int Active => PlayerModel.i.GetActivePlayer().id;
-    static bool Click(string button) => StandIn.Click(Find(button).GetComponent<Button>());
 
     /// <summary>Boots (or goes on) until the main menu has run half a second.</summary>
     static void Menu()
@@ -76,7 +75,7 @@ public class MenuTests
         Assert.Equal("TutorialMove", Scene);
         Assert.Equal(Locale("tutorial_move"), Text("TutorialText"));
 
-        Click("Start");
+        Round.Click("Start");
         Menu();
         Assert.NotNull(Find("Finger"));
         AppControl.i.GotoMainMenu();
@@ -182,23 +181,23 @@ public class MenuTests
     public void TheTutorialPagesStopAtTheEndsAndStartSavesItAndOpensTheLevel()
     {
         Menu();
-        Click("Play");
+        Round.Click("Play");
         StandIn.Run(1f);
         Assert.Equal("Tutorial", Scene);
         Assert.Equal(Locale("tutorial_0"), Text("TutorialText"));
-        Assert.False(Click("Prev"));
+        Assert.False(Round.Click("Prev"));
         Assert.Null(Find("Start"));
-        for (int page = 1; page <= 2; page++) { Assert.True(Click("Next")); StandIn.Run(1.1f); }
+        for (int page = 1; page <= 2; page++) { Assert.True(Round.Click("Next")); StandIn.Run(1.1f); }
         Assert.Equal(Locale("tutorial_2"), Text("TutorialText"));
-        Assert.False(Click("Next"));
-        Assert.True(Click("Prev"));
+        Assert.False(Round.Click("Next"));
+        Assert.True(Round.Click("Prev"));
         StandIn.Run(1.1f);
         Assert.Equal(Locale("tutorial_1"), Text("TutorialText"));
         Assert.Null(Find("Start"));
-        Click("Next");
+        Round.Click("Next");
         StandIn.Run(1.1f);
 
-        Assert.True(Click("Start"));
+        Assert.True(Round.Click("Start"));
         StandIn.Step();
         Assert.Equal("Level1", Scene);
         Assert.Empty(StandIn.Errors);

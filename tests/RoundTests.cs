@@ -119,7 +119,7 @@ public class RoundTests
         StandIn.Step();
         Assert.Equal(0f, Time.timeScale);
 
-        StandIn.Click(GameObject.Find("Menu").GetComponent<UnityEngine.UI.Button>());
+        Round.Click("Menu");
         Assert.True(Round.BackInMainMenu());
         Assert.Equal(1f, Time.timeScale);
     }

@@ -36,7 +36,7 @@ namespace GooglePlayGames
             IScore[] scores = valid ? Kept(leaderboardId, since) : new IScore[0];
             Log("scores of '" + leaderboardId + "' loaded: " + (valid ? scores.Length + " score(s)" : "invalid"));
             callback?.Invoke(new LeaderboardScoreData {
-                Id = leaderboardId, Valid = valid, ApproximateCount = (ulong)scores.Length, Scores = scores.Take(rowCount).ToArray() });
+                Valid = valid, ApproximateCount = (ulong)scores.Length, Scores = scores.Take(rowCount).ToArray() });
         }
     }
 }
@@ -49,7 +49,6 @@ namespace GooglePlayGames.BasicApi
 
     public class LeaderboardScoreData
     {
-        public string Id { get; internal set; }
         public bool Valid { get; internal set; }
         public ulong ApproximateCount { get; internal set; }
         public IScore[] Scores { get; internal set; }

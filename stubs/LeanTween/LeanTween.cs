@@ -22,9 +22,6 @@ public class LTDescr
 {
     internal enum Kind { Move, MoveX, MoveY, Scale, RotateZ, Alpha, Color, Call }
 
-    private static int nextId;
-
-    public readonly int id = ++nextId;
     internal GameObject target;
     internal bool hasTarget, started, done;
     internal Kind kind;
@@ -44,7 +41,6 @@ public class LTDescr
     /// <summary>Runs the tween this many times in all (-1: forever), each run from the start value.</summary>
     public LTDescr setRepeat(int repeat) { loops = repeat == 0 ? 1 : repeat; return this; }
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
-    public LTDescr setOnComplete(Action<object> onComplete, object param) { this.onComplete = () => onComplete(param); return this; }
     /// <summary>Called each frame with the tweened value (x, y, angle or alpha; the eased ratio for vectors and colours).</summary>
     public LTDescr setOnUpdate(Action<float> onUpdate) { this.onUpdate = onUpdate; return this; }
 
@@ -173,7 +169,6 @@ public class LeanTween
         tweens.RemoveAll(d => d.done);
     }
 
-    public static bool isTweening(GameObject go) { return tweens.Exists(d => !d.done && d.hasTarget && (object)d.target == go); }
 
     /// <summary>The eased ratio for t in [0, 1] (Robert Penner's curves).</summary>
     public static float Ease(LeanTweenType type, float t)

@@ -1,6 +1,6 @@
 // Stand-in for SimpleJSON (the small MIT JSON library used in Unity projects), written for this
 // project: JSONNode, JSONClass (object), JSONArray, JSONData (a value) and JSON.Parse. A missing key
-// reads as a node that equals null (Value "", AsInt 0); entries added without a key are kept in
+// reads as a node that equals null (Value "", AsFloat 0); entries added without a key are kept in
 // order and written with their position as key. Pure C#, no engine dependency.
 using System;
 using System.Collections;
@@ -17,13 +17,10 @@ namespace SimpleJSON
         public virtual JSONNode this[string key] { get { return Missing; } set { } }
         public virtual JSONNode this[int index] { get { return Missing; } set { } }
         public virtual string Value { get { return ""; } set { } }
-        public virtual int Count { get { return 0; } }
         public virtual IEnumerable<JSONNode> Children { get { yield break; } }
         public virtual void Add(string key, JSONNode item) { }
         public void Add(JSONNode item) { Add(null, item); }
-        public virtual JSONNode Remove(string key) { return null; }
 
-        public int AsInt { get { double d = AsDouble; return d > int.MaxValue || d < int.MinValue ? 0 : (int)d; } }
         public float AsFloat { get { return (float)AsDouble; } }
         public double AsDouble
         {
@@ -34,7 +31,6 @@ namespace SimpleJSON
             get { bool b; double d; string v = Value; return bool.TryParse(v, out b) ? b : double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d != 0 : v != "" && v != "null"; }
         }
         public JSONClass AsObject { get { return this as JSONClass; } }
-        public JSONArray AsArray { get { return this as JSONArray; } }
 
         /// <summary>A missing entry and JSON null read as null.</summary>
         internal bool IsNull { get { return ReferenceEquals(this, Missing) || this is JSONNull; } }
@@ -85,7 +81,6 @@ namespace SimpleJSON
             sb.Append('"');
         }
 
-        public static JSONNode Parse(string text) { return JSON.Parse(text); }
     }
 
     /// <summary>A JSON object. Entries keep the order they were added in.</summary>
@@ -108,7 +103,6 @@ namespace SimpleJSON
             get { return index >= 0 && index < items.Count ? items[index].Value : Missing; }
             set { if (index >= 0 && index < items.Count) items[index] = new KeyValuePair<string, JSONNode>(items[index].Key, value ?? new JSONNull()); }
         }
-        public override int Count { get { return items.Count; } }
         public IEnumerable<string> Keys { get { foreach (var kv in items) if (kv.Key != null) yield return kv.Key; } }
         public override IEnumerable<JSONNode> Children { get { foreach (var kv in items) yield return kv.Value; } }
 
@@ -118,14 +112,6 @@ namespace SimpleJSON
             var kv = new KeyValuePair<string, JSONNode>(key, item ?? new JSONNull());
             int i = Find(key);
             if (i >= 0) items[i] = kv; else items.Add(kv);
-        }
-        public override JSONNode Remove(string key)
-        {
-            int i = Find(key);
-            if (i < 0) return null;
-            JSONNode n = items[i].Value;
-            items.RemoveAt(i);
-            return n;
         }
 
         internal override void Write(StringBuilder sb)
@@ -156,7 +142,6 @@ namespace SimpleJSON
             set { if (index >= 0 && index < items.Count) items[index] = value ?? new JSONNull(); else items.Add(value ?? new JSONNull()); }
         }
         public override JSONNode this[string key] { get { return Missing; } set { Add(value); } }
-        public override int Count { get { return items.Count; } }
         public override IEnumerable<JSONNode> Children { get { return items; } }
         public override void Add(string key, JSONNode item) { items.Add(item ?? new JSONNull()); }
 
@@ -179,10 +164,6 @@ namespace SimpleJSON
         private readonly bool literal; // a parsed number or bool, written without quotes
 
         public JSONData(string value) { data = value ?? ""; }
-        public JSONData(float value) : this((double)value) { }
-        public JSONData(double value) { data = value.ToString("R", CultureInfo.InvariantCulture); literal = true; }
-        public JSONData(int value) { data = value.ToString(CultureInfo.InvariantCulture); literal = true; }
-        public JSONData(bool value) { data = value ? "true" : "false"; literal = true; }
         internal JSONData(string value, bool literal) { data = value; this.literal = literal; }
 
         public override string Value { get { return data; } set { data = value ?? ""; } }

@@ -12,7 +12,6 @@ namespace TMPro
     {
         private string shown = "";
 
-        public float fontSize = 36f;
 
         public virtual string text
         {
@@ -27,7 +26,6 @@ namespace TMPro
         }
 
         public void SetText(string sourceText) { text = sourceText; }
-        public void SetText(string sourceText, bool syncTextInputBox) { text = sourceText; }
 
         /// <summary>The colour's alpha.</summary>
         public float alpha

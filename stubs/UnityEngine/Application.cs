@@ -30,14 +30,11 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage => StandIn.Language;
         public static RuntimePlatform platform => StandIn.Platform;
         public static string bundleIdentifier => StandIn.BundleIdentifier;
-        public static string version => "1.0";
         /// <summary>The folder StandIn.PersistentDataPath names; made when missing.</summary>
         public static string persistentDataPath { get { Directory.CreateDirectory(StandIn.PersistentDataPath); return StandIn.PersistentDataPath; } }
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => StandIn.Platform == RuntimePlatform.Android || StandIn.Platform == RuntimePlatform.IPhonePlayer;
-        /// <summary>Sends OnApplicationQuit to the scripts and sets StandIn.QuitRequested.</summary>
-        public static void Quit() => StandIn.Quit();
 
         internal static void Raise(string condition, string stackTrace, LogType type)
         {
@@ -58,7 +55,6 @@ namespace UnityEngine
             Application.Raise(text, "", type);
         }
         public static void Log(object message) => Write("", message, LogType.Log);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message, LogType.Warning);
         /// <summary>Also kept in StandIn.LoggedErrors.</summary>
         public static void LogError(object message) => Write("Error: ", message, LogType.Error);
@@ -71,12 +67,9 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        readonly byte[] data;
         public TextAsset() : this("") { }
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); this.text = text ?? ""; }
-        internal TextAsset(string text, byte[] bytes) { this.text = text; data = bytes; }
+        public TextAsset(string text) { this.text = text ?? ""; }
         public string text { get; }
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
 
@@ -90,7 +83,6 @@ namespace UnityEngine
         internal static void Reset() { assets.Clear(); files.Clear(); }
 
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         /// <summary>The asset the host registered under path, else a TextAsset from the resources folder;
         /// null when there is none of that type.</summary>
         public static Object Load(string path, System.Type systemTypeInstance)
@@ -103,7 +95,7 @@ namespace UnityEngine
             {
                 string file = Path.Combine(StandIn.ResourcesPath, key + ext);
                 if (!File.Exists(file)) continue;
-                var t = new TextAsset(File.ReadAllText(file), File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(key) };
+                var t = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(key) };
                 return files[key] = t;
             }
             return null;
@@ -119,6 +111,5 @@ namespace UnityEngine
             foreach (var kv in assets) if (kv.Key.StartsWith(prefix) && systemTypeInstance.IsInstanceOfType(kv.Value)) l.Add(kv.Value);
             return l.ToArray();
         }
-        public static T[] LoadAll<T>(string path) where T : Object { var l = new List<T>(); foreach (var o in LoadAll(path, typeof(T))) l.Add((T)o); return l.ToArray(); }
     }
 }

@@ -413,7 +413,7 @@ namespace UnityEngine
                 if (worldStays) { rt.position = s.position; rt.rotation = s.rotation; }
                 if (parent.go.isAsset) SetAsset(root, true);
             }
-            else { rt.localPosition = s.position; rt.localRotation = s.rotation; }
+            else { rt.localPosition = s.position; rt.localRot = s.rotation; }
             if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot ?? Quaternion.identity; }
             if (ActiveLive(root)) Activate(root);
             return map[original];

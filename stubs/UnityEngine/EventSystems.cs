@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems, written for this project: the EventSystem
 // (current, selection, pointer over UI), the drag handler interfaces and the event data. The host
-// sends drags with StandIn.Drag / StandIn.EndDrag.
+// sends drags with StandIn.Drag.
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
@@ -18,8 +18,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
     }
 

@@ -29,10 +29,8 @@ namespace UnityEngine
             if (!asset) Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public Transform transform => tr;
         public string tag { get => tagValue; set => tagValue = value ?? "Untagged"; }
-        public bool CompareTag(string t) => tagValue == t;
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && !destroyed && (tr.parentT == null || tr.parentT.go.activeInHierarchy);
         public void SetActive(bool value) => Engine.SetActive(this, value);
@@ -51,12 +49,6 @@ namespace UnityEngine
                 if (t.go.activeInHierarchy) { T c = t.go.GetComponent<T>(); if (c != null) return c; }
             return default;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (Transform t = tr; t != null; t = t.parentT) if (includeInactive || t.go.activeInHierarchy) l.AddRange(t.go.GetComponents<T>());
-            return l.ToArray();
-        }
         static void Collect<T>(GameObject g, bool inactive, List<T> into, bool first)
         {
             if (inactive || g.activeInHierarchy) into.AddRange(g.GetComponents<T>());
@@ -74,7 +66,6 @@ namespace UnityEngine
                     { found = true; Engine.Call(mb, methodName, value, value != null); }
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         /// <summary>An active object by name, or by path "Parent/Child".</summary>
         public static GameObject Find(string name)

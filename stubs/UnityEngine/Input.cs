@@ -42,14 +42,12 @@ namespace UnityEngine
     public struct Touch
     {
         public int fingerId { get; set; }
-        public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; }
-        public Quaternion attitude { get; set; } = Quaternion.identity;
     }
 
     public static class Input
@@ -75,15 +73,11 @@ namespace UnityEngine
         static bool Now(string id) => cur.TryGetValue(id, out bool b) && b;
         static bool Before(string id) => prev.TryGetValue(id, out bool b) && b;
 
-        public static bool GetButton(string buttonName) => Now("button:" + buttonName);
         public static bool GetButtonDown(string buttonName) => Now("button:" + buttonName) && !Before("button:" + buttonName);
-        public static bool GetButtonUp(string buttonName) => !Now("button:" + buttonName) && Before("button:" + buttonName);
         public static bool GetKey(KeyCode key) => Now("key:" + key);
-        public static bool GetKeyDown(KeyCode key) => Now("key:" + key) && !Before("key:" + key);
         public static bool GetKeyUp(KeyCode key) => !Now("key:" + key) && Before("key:" + key);
 
         public static Touch[] touches => StandIn.Touches.ToArray();
-        public static int touchCount => StandIn.Touches.Count;
         public static Vector3 acceleration => StandIn.Acceleration;
         public static Gyroscope gyro => gyroscope;
     }

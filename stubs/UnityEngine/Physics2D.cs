@@ -12,15 +12,12 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
-        public float mass = 1f, gravityScale = 1f;
+        public float mass = 1f;
         public bool simulated = true;
         public RigidbodyType2D bodyType;
         public RigidbodyConstraints2D constraints;
         float angle;
 
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         /// <summary>Degrees; setting it turns the transform about z.</summary>
         public float rotation { get => angle; set { angle = value; transform.rotation = Quaternion.Euler(0, 0, value); } }
 
@@ -30,7 +27,6 @@ namespace UnityEngine
             if (bodyType != RigidbodyType2D.Dynamic || !simulated) return;
             velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
         }
-        public void MovePosition(Vector2 p) => position = p;
 
         /// <summary>One fixed step: the transform moves by velocity * dt (gravity is not applied).</summary>
         internal void Integrate(float dt)
@@ -40,33 +36,27 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
             if (v.x != 0f || v.y != 0f) transform.position += new Vector3(v.x * dt, v.y * dt, 0);
-            if (angularVelocity != 0f && (constraints & RigidbodyConstraints2D.FreezeRotation) == 0) rotation = angle + angularVelocity * dt;
         }
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
 
-    public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
+    public class CircleCollider2D : Collider2D { }
     public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
 
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
     }
 
     /// <summary>What one object is told about a contact: the other object and where they touched.</summary>
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
         public ContactPoint2D[] contacts { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's rendering and animation components (Camera, Renderer, SpriteRenderer,
-// MeshRenderer, Material, Shader, Sprite, Mesh, Texture, GUITexture, ParticleSystem, Animation,
+// MeshRenderer, Material, Shader, Sprite, Mesh, GUITexture, ParticleSystem, Animation,
 // Animator, Canvas, CanvasRenderer), written for this project. Nothing is drawn: they hold their
 // values and record what was played or switched on.
 using System.Collections.Generic;
@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
@@ -30,15 +29,7 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3(c.x + (p.x - 0.5f) * 2f * orthographicSize * aspect, c.y + (p.y - 0.5f) * 2f * orthographicSize, c.z + p.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 w)
-        {
-            Vector3 c = transform.position;
-            return new Vector3((w.x - c.x) / (2f * orthographicSize * aspect) + 0.5f, (w.y - c.y) / (2f * orthographicSize) + 0.5f, w.z - c.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
     }
-
-    public class Texture : Object { }
 
     public class Sprite : Object
     {
@@ -46,11 +37,7 @@ namespace UnityEngine
         public Sprite(string name) { this.name = name; }
     }
 
-    public class Mesh : Object
-    {
-        public Mesh() { }
-        public Mesh(string name) { this.name = name; }
-    }
+    public class Mesh : Object { }
 
     public class Shader : Object
     {
@@ -60,8 +47,6 @@ namespace UnityEngine
         public Shader(string name) { this.name = name; }
         public static Shader Find(string name) { if (!shaders.TryGetValue(name, out var s)) shaders[name] = s = new Shader(name); return s; }
         public static void EnableKeyword(string keyword) => globalKeywords.Add(keyword);
-        public static void DisableKeyword(string keyword) => globalKeywords.Remove(keyword);
-        public static bool IsKeywordEnabled(string keyword) => globalKeywords.Contains(keyword);
         internal static void Reset() { globalKeywords.Clear(); shaders.Clear(); }
     }
 
@@ -69,12 +54,8 @@ namespace UnityEngine
     {
         public Shader shader;
         public Color color = Color.white;
-        readonly HashSet<string> keywords = new HashSet<string>();
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; keywords.UnionWith(source.keywords); }
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
+        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
     }
 
     public class Renderer : Component
@@ -106,25 +87,17 @@ namespace UnityEngine
     public class GUITexture : Behaviour
     {
         public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Texture texture;
         public Rect pixelInset;
     }
 
     public class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        public float duration = 5f, startLifetime = 5f;
-        public bool loop = true;
         /// <summary>How often Play was called.</summary>
         [System.NonSerialized] public int PlayCount;
-        [System.NonSerialized] bool playing;
-        [System.NonSerialized] double playStart;
 
-        /// <summary>From Play until Stop, or (not looping) until duration + startLifetime of scaled time.</summary>
-        public bool isPlaying => playing && (loop || Time.timeD < playStart + duration + startLifetime);
         /// <summary>Plays this system and (withChildren) those below it.</summary>
-        public void Play(bool withChildren = true) { playing = true; playStart = Time.timeD; PlayCount++; ForChildren(withChildren, p => p.Play(false)); }
-        public void Stop(bool withChildren = true) { playing = false; ForChildren(withChildren, p => p.Stop(false)); }
+        public void Play(bool withChildren = true) { PlayCount++; ForChildren(withChildren, p => p.Play(false)); }
         void ForChildren(bool yes, System.Action<ParticleSystem> act)
         {
             if (yes) foreach (var p in gameObject.GetComponentsInChildren<ParticleSystem>(true)) if (p != this) act(p);
@@ -136,8 +109,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public AnimationClip() { }
-        public AnimationClip(string name, float length = 1f) { this.name = name; this.length = length; }
     }
 
     /// <summary>The legacy Animation component: holds clips by name and records what it played.</summary>
@@ -146,8 +117,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public readonly List<string> Played = new List<string>();
         Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-        [System.NonSerialized] AnimationClip current;
-        [System.NonSerialized] double playStart;
 
         public void AddClip(AnimationClip c, string newName) => clips[newName] = c;
         public AnimationClip GetClip(string name) { if (clips.TryGetValue(name, out var c)) return c; return clip != null && clip.name == name ? clip : null; }
@@ -156,20 +125,15 @@ namespace UnityEngine
         {
             var c = GetClip(animation);
             if (c == null) return false;
-            current = c; playStart = Time.timeD; Played.Add(animation);
+            Played.Add(animation);
             return true;
         }
-        public bool isPlaying => current != null && Time.timeD < playStart + current.length;
     }
 
     /// <summary>The scripts only switch it on and off (Behaviour.enabled).</summary>
     public class Animator : Behaviour { }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasRenderer : Component
     {

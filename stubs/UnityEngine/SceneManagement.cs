@@ -6,7 +6,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         /// <summary>The order in which the host registered the scenes.</summary>
-        public int buildIndex => Engine.sceneOrder.IndexOf(name);
     }
 
     public static class SceneManager

@@ -39,8 +39,6 @@ namespace UnityEngine
         public static readonly List<AudioClip> PlayedSounds = new List<AudioClip>();
         /// <summary>The global shader keywords switched on by Shader.EnableKeyword.</summary>
         public static HashSet<string> EnabledShaderKeywords => Shader.globalKeywords;
-        /// <summary>Set by Application.Quit / StandIn.Quit.</summary>
-        public static bool QuitRequested;
 
         /// <summary>A fresh world: every object gone (no callbacks), nothing pending or registered,
         /// defaults back, then Resetting.</summary>
@@ -57,8 +55,7 @@ namespace UnityEngine
             Screen.w = 1080; Screen.h = 1920;
             Language = SystemLanguage.English; Platform = RuntimePlatform.Android; DeviceType = DeviceType.Handheld;
             BundleIdentifier = "com.example.game"; PersistentDataPath = DefaultPersistentDataPath;
-            FrameTime = 1f / 60f; MoveBodies = true; EchoTexts = false; QuitRequested = false;
-            AudioListener.volume = 1f; AudioListener.pause = false;
+            FrameTime = 1f / 60f; MoveBodies = true; EchoTexts = false;
             Resetting?.Invoke();
         }
 
@@ -96,7 +93,6 @@ namespace UnityEngine
 
         /// <summary>Input.GetButtonDown(button) is true in the next frame only (GetButtonUp the one after).</summary>
         public static void Press(string button) => Input.Tap("button:" + button);
-        public static void HoldButton(string button, bool down) => Input.Hold("button:" + button, down);
         /// <summary>GetKey is true from the next frame while held; GetKeyDown/Up on the frames it changes.</summary>
         public static void HoldKey(KeyCode key, bool down) => Input.Hold("key:" + key, down);
         /// <summary>Down for the next frame only.</summary>
@@ -118,14 +114,8 @@ namespace UnityEngine
                 foreach (var c in t.GetComponents<MonoBehaviour>()) if (!c.destroyed && Engine.ActiveLive(t)) Engine.Call(c, message, arg, true);
         }
 
-        static Collision2D CollisionFor(GameObject self, Collider2D selfCol, Collider2D otherCol, Vector2 point)
-        {
-            Vector2 vs = selfCol.attachedRigidbody != null ? selfCol.attachedRigidbody.velocity : Vector2.zero;
-            Vector2 vo = otherCol.attachedRigidbody != null ? otherCol.attachedRigidbody.velocity : Vector2.zero;
-            Vector2 n = ((Vector2)self.transform.position - point).normalized;
-            var cp = new ContactPoint2D { point = point, normal = n };
-            return new Collision2D { collider = otherCol, otherCollider = selfCol, contacts = new[] { cp }, relativeVelocity = vo - vs };
-        }
+        static Collision2D CollisionFor(Collider2D otherCol, Vector2 point) =>
+            new Collision2D { collider = otherCol, contacts = new[] { new ContactPoint2D { point = point } } };
 
         /// <summary>A contact, as physics would report it: OnCollisionEnter2D to the scripts of both objects
         /// (and of a parent holding the Rigidbody2D), each told about the other. Needs an enabled Collider2D on
@@ -134,7 +124,7 @@ namespace UnityEngine
         {
             Collider2D ca = ColliderOf(a), cb = ColliderOf(b);
             if (ca == null || cb == null) return false;
-            Collision2D forA = CollisionFor(a, ca, cb, point), forB = CollisionFor(b, cb, ca, point);
+            Collision2D forA = CollisionFor(cb, point), forB = CollisionFor(ca, point);
             Deliver(a, "OnCollisionEnter2D", forA);
             Deliver(b, "OnCollisionEnter2D", forB);
             return true;
@@ -167,8 +157,6 @@ namespace UnityEngine
             foreach (var c in g.GetComponents<T>())
                 if (!(c is Behaviour b) || b.isActiveAndEnabled) Guard(() => act(c));
         }
-        /// <summary>IEndDragHandler.OnEndDrag on the object's components.</summary>
-        public static void EndDrag(GameObject g) => Handlers<EventSystems.IEndDragHandler>(g, h => h.OnEndDrag(new EventSystems.PointerEventData(EventSystems.EventSystem.current)));
         /// <summary>A whole drag by delta (screen units): OnBeginDrag, OnDrag, OnEndDrag on the object's handlers
         /// (a ScrollRect moves its content by it).</summary>
         public static void Drag(GameObject g, Vector2 delta)
@@ -181,9 +169,5 @@ namespace UnityEngine
 
         /// <summary>OnApplicationFocus(focus) to every live script.</summary>
         public static void Focus(bool focus) => Engine.Broadcast("OnApplicationFocus", focus, true);
-        /// <summary>OnApplicationPause(paused) to every live script.</summary>
-        public static void AppPause(bool paused) => Engine.Broadcast("OnApplicationPause", paused, true);
-        /// <summary>OnApplicationQuit to every live script; sets QuitRequested.</summary>
-        public static void Quit() { QuitRequested = true; Engine.Broadcast("OnApplicationQuit", null, false); }
     }
 }

@@ -1,19 +1,18 @@
 // Stand-in for Unity's Transform and RectTransform, written for this project. Plain on purpose:
 // position = parent's position + localPosition (the parent's rotation and scale are not applied),
-// rotation = parent's rotation * localRotation.
+// rotation = parent's rotation * its own.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
 
     public class Transform : Component, IEnumerable
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
         Vector3 localPos;
-        Quaternion localRot = Quaternion.identity;
+        internal Quaternion localRot = Quaternion.identity;
         Vector3 localScl = Vector3.one;
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
@@ -22,21 +21,17 @@ namespace UnityEngine
             get => parentT == null ? localPos : parentT.position + localPos;
             set => localPos = parentT == null ? value : value - parentT.position;
         }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Quaternion rotation
         {
             get => parentT == null ? localRot : parentT.rotation * localRot;
             set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
         public Vector3 localScale { get => localScl; set => localScl = value; }
 
         /// <summary>Setting keeps the world position, as SetParent(p) does.</summary>
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays) => Engine.SetParent(this, p, worldPositionStays);
-        public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index)
         {
@@ -64,8 +59,6 @@ namespace UnityEngine
 
         /// <summary>Moves localPosition (rotation is not applied).</summary>
         public void Translate(Vector3 translation) => localPos += translation;
-        public void Translate(Vector3 translation, Space relativeTo) => localPos += translation;
-        public void Translate(float x, float y, float z) => localPos += new Vector3(x, y, z);
 
         internal virtual void CopyFrom(Transform s) { localPos = s.localPos; localRot = s.localRot; localScl = s.localScl; }
     }
@@ -81,7 +74,6 @@ namespace UnityEngine
             get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 
         internal override void CopyFrom(Transform s)
         {

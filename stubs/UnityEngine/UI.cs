@@ -41,14 +41,7 @@ namespace UnityEngine.UI
 
     public class MaskableGraphic : Graphic { }
 
-    public class Image : MaskableGraphic
-    {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-        public Sprite sprite;
-        public Type type;
-        float fill = 1f;
-        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-    }
+    public class Image : MaskableGraphic { }
 
     public class Text : MaskableGraphic
     {

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public byte[] data
         {
             get
@@ -33,8 +32,7 @@ namespace UnityEngine
         byte[] body = new byte[0];
         string failure;
 
-        public WWW(string url) : this(url, (WWWForm)null) { }
-        public WWW(string url, WWWForm form) { this.url = url; task = Send(url, form); }
+        public WWW(string url, WWWForm form) { task = Send(url, form); }
 
         async Task Send(string url, WWWForm form)
         {
@@ -60,11 +58,9 @@ namespace UnityEngine
         /// <summary>Blocks until the answer is in (a coroutine waiting on this WWW uses it).</summary>
         internal void WaitDone() { try { task.Wait(); } catch (System.Exception) { } }
 
-        public string url { get; }
         public bool isDone => task.IsCompleted;
         /// <summary>null on success (2xx); the status or the failure's message otherwise.</summary>
         public string error => isDone ? failure : null;
-        public byte[] bytes => isDone ? body : new byte[0];
         public string text => isDone ? Encoding.UTF8.GetString(body) : "";
     }
 }

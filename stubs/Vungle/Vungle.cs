@@ -19,12 +19,11 @@ public static class Vungle
 
     // The stand-in's own, host-facing (not the SDK's): whether an initialized plugin has an ad,
     // the part of the next ads watched (1 = a completed view, less = partly watched), the ad's
-    // length in seconds, the app id init chose, the pause state, and the options of each ad played.
+    // length in seconds, the app id init chose, and the options of each ad played.
     public static bool StandInReady;
     public static double StandInWatchedPart;
     public static double StandInAdLength;
     public static string StandInAppId { get; private set; }
-    public static bool StandInPaused { get; private set; }
     public static readonly List<Dictionary<string, object>> StandInPlays = new List<Dictionary<string, object>>();
 
     static Vungle() { Clear(); StandIn.Resetting += Clear; }
@@ -37,7 +36,6 @@ public static class Vungle
         StandInWatchedPart = 1;
         StandInAdLength = 30;
         StandInAppId = null;
-        StandInPaused = false;
         StandInPlays.Clear();
     }
 
@@ -49,9 +47,9 @@ public static class Vungle
 
     public static bool isAdvertAvailable() => StandInAppId != null && StandInReady;
 
-    public static void onPause() { StandInPaused = true; }
+    public static void onPause() { }
 
-    public static void onResume() { StandInPaused = false; }
+    public static void onResume() { }
 
     public static void playAdWithOptions(Dictionary<string, object> options)
     {

@@ -18,13 +18,12 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, string storeSpecificId)
         {
-            this.id = id; this.storeSpecificId = storeSpecificId; this.type = type;
+            this.id = id; this.storeSpecificId = storeSpecificId;
         }
         public string id { get; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
     }
 
     public class Product
@@ -33,7 +32,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public bool availableToPurchase { get; internal set; }
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
         public bool hasReceipt => !string.IsNullOrEmpty(receipt);
     }
 
@@ -100,7 +98,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new ProductDefinition(id, storeIDs == null ? id : storeIDs.For(storeName, id), type));
+            products.Add(new ProductDefinition(id, storeIDs == null ? id : storeIDs.For(storeName, id)));
             return this;
         }
     }
@@ -154,7 +152,7 @@ namespace UnityEngine.Purchasing
             else if (UnityPurchasing.StandInForgedReceipt != null)
             {
                 Debug.Log("Store stand-in: " + product.definition.storeSpecificId + " answered with a receipt it did not issue");
-                Deliver(product, UnityPurchasing.StandInForgedReceipt, null);
+                Deliver(product, UnityPurchasing.StandInForgedReceipt);
             }
             else if (!UnityPurchasing.StandInPays) Fail(product, PurchaseFailureReason.PaymentDeclined);
             else
@@ -162,7 +160,7 @@ namespace UnityEngine.Purchasing
                 var receipt = new IssuedReceipt(storeName, product.definition.storeSpecificId, Application.bundleIdentifier);
                 UnityPurchasing.issued.Add(receipt);
                 Debug.Log("Store stand-in: " + receipt.productID + " paid, receipt " + receipt.transactionID);
-                Deliver(product, receipt.text, receipt.transactionID);
+                Deliver(product, receipt.text);
             }
         }
 
@@ -177,15 +175,14 @@ namespace UnityEngine.Purchasing
             foreach (IssuedReceipt r in UnityPurchasing.issued.ToArray())
             {
                 Product p = products.WithID(r.productID);
-                if (p != null && r.store == storeName && r.bundleId == Application.bundleIdentifier) Deliver(p, r.text, r.transactionID);
+                if (p != null && r.store == storeName && r.bundleId == Application.bundleIdentifier) Deliver(p, r.text);
             }
             callback?.Invoke(true);
         }
 
-        void Deliver(Product product, string receipt, string transactionID)
+        void Deliver(Product product, string receipt)
         {
             product.receipt = receipt;
-            product.transactionID = transactionID;
             listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
     }

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
         public static void LoadAchievements(Action<IAchievement[]> callback) => Active.LoadAchievements(callback);
         public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
-        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) => Active.LoadScores(leaderboardID, callback);
         public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
         public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
     }
@@ -32,26 +31,19 @@ namespace UnityEngine.SocialPlatforms
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
     }
 
     public interface IAchievement
     {
-        string id { get; }
-        double percentCompleted { get; }
-        bool completed { get; }
     }
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         DateTime date { get; }
-        string userID { get; }
     }
 
-    public interface ILeaderboard { string id { get; } }
+    public interface ILeaderboard { }
 
     public interface ISocialPlatform
     {
@@ -59,7 +51,6 @@ namespace UnityEngine.SocialPlatforms
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void LoadAchievements(Action<IAchievement[]> callback);
         void ReportScore(long score, string board, Action<bool> callback);
-        void LoadScores(string leaderboardID, Action<IScore[]> callback);
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
     }
@@ -69,8 +60,6 @@ namespace UnityEngine.SocialPlatforms
         class User : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName => "Player";
-            public string id => "local-player";
             public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
         }
 
@@ -84,10 +73,8 @@ namespace UnityEngine.SocialPlatforms
 
         class Score : IScore
         {
-            public string leaderboardID { get; set; }
             public long value { get; set; }
             public DateTime date { get; set; }
-            public string userID { get; set; }
         }
 
         readonly User user = new User();
@@ -129,13 +116,11 @@ namespace UnityEngine.SocialPlatforms
             if (ok)
             {
                 if (!StandInScores.TryGetValue(board, out List<IScore> list)) StandInScores[board] = list = new List<IScore>();
-                list.Add(new Score { leaderboardID = board, value = score, date = DateTime.Now, userID = user.id });
+                list.Add(new Score { value = score, date = DateTime.Now });
                 Log("score " + score + " reported to " + board);
             }
             callback?.Invoke(ok);
         }
-
-        public void LoadScores(string leaderboardID, Action<IScore[]> callback) => callback?.Invoke(Kept(leaderboardID, DateTime.MinValue));
 
         /// <summary>The board's scores reported since the given time, best first.</summary>
         protected IScore[] Kept(string board, DateTime since) =>
@@ -157,13 +142,8 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
     public class GameCenterPlatform : Local
     {
-        // The stand-in's own, host-facing (not Unity's): what ShowDefaultAchievementCompletionBanner set.
-        public static bool StandInCompletionBanner { get; private set; }
-        static GameCenterPlatform() { StandIn.Resetting += () => StandInCompletionBanner = false; }
-
         public static void ShowDefaultAchievementCompletionBanner(bool value)
         {
-            StandInCompletionBanner = value;
             Debug.Log("GameCenterPlatform stand-in: completion banner " + (value ? "on" : "off"));
         }
 

@@ -169,5 +169,7 @@ namespace UnityEngine
 
         /// <summary>OnApplicationFocus(focus) to every live script.</summary>
         public static void Focus(bool focus) => Engine.Broadcast("OnApplicationFocus", focus, true);
+        /// <summary>OnApplicationPause(paused) to every live script.</summary>
+        public static void AppPause(bool paused) => Engine.Broadcast("OnApplicationPause", paused, true);
     }
 }

@@ -142,8 +142,13 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
     public class GameCenterPlatform : Local
     {
+        // The stand-in's own, host-facing (not Unity's): what ShowDefaultAchievementCompletionBanner set.
+        public static bool StandInCompletionBanner { get; private set; }
+        static GameCenterPlatform() { StandIn.Resetting += () => StandInCompletionBanner = false; }
+
         public static void ShowDefaultAchievementCompletionBanner(bool value)
         {
+            StandInCompletionBanner = value;
             Debug.Log("GameCenterPlatform stand-in: completion banner " + (value ? "on" : "off"));
         }
 

@@ -14,14 +14,14 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, playOnAwake = true;
+        public bool loop;
         /// <summary>Every clip this source played (Play, PlayOneShot), in order.</summary>
         public readonly List<AudioClip> Played = new List<AudioClip>();
         [System.NonSerialized] bool awake;
 
         /// <summary>The first time its object is active (scene built, instantiated, activated): plays the
-        /// clip when playOnAwake.</summary>
-        internal void Awake() { if (awake) return; awake = true; if (enabled && playOnAwake && clip != null) Play(); }
+        /// clip, as with Unity's default playOnAwake.</summary>
+        internal void Awake() { if (awake) return; awake = true; if (enabled && clip != null) Play(); }
 
         void Record(AudioClip c) { Played.Add(c); StandIn.PlayedSounds.Add(c); }
         public void Play() { if (clip != null) Record(clip); }

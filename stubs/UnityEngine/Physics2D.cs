@@ -5,37 +5,25 @@
 namespace UnityEngine
 {
     public enum ForceMode2D { Force = 0, Impulse = 1 }
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    [System.Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1f;
-        public bool simulated = true;
-        public RigidbodyType2D bodyType;
-        public RigidbodyConstraints2D constraints;
         float angle;
 
         /// <summary>Degrees; setting it turns the transform about z.</summary>
         public float rotation { get => angle; set { angle = value; transform.rotation = Quaternion.Euler(0, 0, value); } }
 
-        /// <summary>Force: velocity += force / mass * fixedDeltaTime; Impulse: velocity += force / mass.</summary>
+        /// <summary>Mass 1. Force: velocity += force * fixedDeltaTime; Impulse: velocity += force.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (bodyType != RigidbodyType2D.Dynamic || !simulated) return;
-            velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
+            velocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
         }
 
         /// <summary>One fixed step: the transform moves by velocity * dt (gravity is not applied).</summary>
         internal void Integrate(float dt)
         {
-            if (!simulated || bodyType == RigidbodyType2D.Static) return;
-            Vector2 v = velocity;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
-            if (v.x != 0f || v.y != 0f) transform.position += new Vector3(v.x * dt, v.y * dt, 0);
+            if (velocity.x != 0f || velocity.y != 0f) transform.position += new Vector3(velocity.x * dt, velocity.y * dt, 0);
         }
     }
 

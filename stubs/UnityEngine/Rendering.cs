@@ -114,12 +114,11 @@ namespace UnityEngine
     /// <summary>The legacy Animation component: holds clips by name and records what it played.</summary>
     public class Animation : Behaviour
     {
-        public AnimationClip clip;
         public readonly List<string> Played = new List<string>();
         Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 
         public void AddClip(AnimationClip c, string newName) => clips[newName] = c;
-        public AnimationClip GetClip(string name) { if (clips.TryGetValue(name, out var c)) return c; return clip != null && clip.name == name ? clip : null; }
+        public AnimationClip GetClip(string name) => clips.TryGetValue(name, out var c) ? c : null;
         /// <summary>Plays the named clip when it has one (true), recorded in Played.</summary>
         public bool Play(string animation)
         {

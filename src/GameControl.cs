@@ -177,9 +177,9 @@ public class GameControl : MonoBehaviour
 		highScoreStatic = (float)StatsModel.i.GetField("HighscoreStatic", 1);
 		highScoreMove = (float)StatsModel.i.GetField("HighscoreMove", 1);
 
-		highScoreLevel = (float)LevelStatsModel.i.GetField("Highscore", 1);
-		highScoreStaticLevel = (float)LevelStatsModel.i.GetField("HighscoreStatic", 1);
-		highScoreMoveLevel = (float)LevelStatsModel.i.GetField("HighscoreMove", 1);
+		highScoreLevel = (float)LevelStatsModel.i.GetField("Highscore", pObj.id);
+		highScoreStaticLevel = (float)LevelStatsModel.i.GetField("HighscoreStatic", pObj.id);
+		highScoreMoveLevel = (float)LevelStatsModel.i.GetField("HighscoreMove", pObj.id);
 
 		highScoreDaily = (float)StatsModel.i.GetField("HighscoreDaily", 1);
 		highScoreDailyStatic = (float)StatsModel.i.GetField("HighscoreDailyStatic", 1);
@@ -198,6 +198,8 @@ public class GameControl : MonoBehaviour
 		bandeHit = (float)StatsModel.i.GetField("BandeHits", 1);
 		rollPlayed = (float)StatsModel.i.GetField("RollPlayed", 1);
 		freezePlayed = (float)StatsModel.i.GetField("FreezePlayed", 1);
+		rollPlayedLevel = (float)LevelStatsModel.i.GetField("RollPlayed", pObj.id);
+		freezePlayedLevel = (float)LevelStatsModel.i.GetField("FreezePlayed", pObj.id);
 
 		int gamesSinceAd = (int)SettingsModel.i.GetField("gamesSinceAd", 1);
 		// Counted when a round starts, not when it ends.
@@ -446,8 +448,8 @@ public class GameControl : MonoBehaviour
 				PerfectHitText.ShowText(textClassic, textBonus, -1, -1);
 			}
 		} else {
-			// The longest chain is recorded only here, when a chain ends on a catch that is not
-			// perfect.
+			// The longest chain is recorded when a chain ends on a catch that is not perfect, and
+			// at game over.
 			if (perfectHitCount > 0 && perfectHitCount > perfectHitCountHighest) {
 				perfectHitCountHighest = perfectHitCount;
 			}
@@ -671,7 +673,7 @@ public class GameControl : MonoBehaviour
 		else
 		{
 			// Wenn noch nicht tag worden ist, einmalig den Splash auslassen
-			if (!startSplashDone && collectableScript.collectableType == Collectable.CollectableType.geschenk)
+			if (!startSplashDone && collectableScript != null && collectableScript.collectableType == Collectable.CollectableType.geschenk)
 			{
 				startSplashDone = true;
 			}
@@ -1025,6 +1027,10 @@ public class GameControl : MonoBehaviour
 			// goes to the main menu.
 			currentMission = MissionModel.i.CheckMissionStatus(true);
 			MainMenu();
+		}
+
+		if (perfectHitCount > perfectHitCountHighest) {
+			perfectHitCountHighest = perfectHitCount;
 		}
 
 		ReportAchievements();

@@ -95,7 +95,7 @@ public class GyroControl : MonoBehaviour {
         {
             speed = 0;
             return;
-        } else if (speed < 0 && Input.GetKey(keyRight))
+        } else if (speed < 0 && Input.GetKey(keyRight) && !Input.GetKey(keyLeft))
         {
             speed = 0;
             return;

@@ -90,7 +90,7 @@ public class LocaleModel
             return language;
         }
         // Stores the two-letter code, which must match the child element names in the XML. An
-        // unsupported value leaves the setting and the loaded content unchanged.
+        // unsupported value leaves the setting unchanged and loads the default language's texts.
         set
         {
             if (languages.ContainsKey(value))
@@ -106,6 +106,7 @@ public class LocaleModel
                     Debug.Log("Language (" + value + ") not supported. Setting default (" + defaultLanguage + ")");
                 }
                 language = defaultLanguage;
+                LoadLangFile();
             }
         }
     }

@@ -59,18 +59,18 @@ public class ShakeCamera : MonoBehaviour {
 				// Strength decays per frame, not per second: with decay 0.8 it is 0.8 × 0.8 × 0.8
 				// = 0.512 of the start after three frames.
 				shakeTime -= Time.deltaTime;
-				Vector3 pos = Camera.main.transform.position;
+				Vector3 pos = cameraObject.position;
 				pos.x = cameraOrigin.x + Random.Range(-strength.x, strength.x);
 				pos.y = cameraOrigin.y + Random.Range(-strength.y, strength.y);
 				pos.z = cameraOrigin.z + Random.Range(-strength.z, strength.z);
-				Camera.main.transform.position = pos;
+				cameraObject.position = pos;
 				strength *= decay;
 			}
 			else {
 				// Once time runs out the camera snaps back to the position captured in Start.
-				if(Camera.main.transform.position != cameraOrigin) {
+				if(cameraObject.position != cameraOrigin) {
 					shakeTime = 0;
-					Camera.main.transform.position = cameraOrigin;
+					cameraObject.position = cameraOrigin;
 					isShaking = false;
 				}
 			}

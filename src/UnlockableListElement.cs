@@ -163,7 +163,8 @@ public class UnlockableListElement : MonoBehaviour
 
             LeanTween.scale(this.gameObject, new Vector3(1.4f, 1.4f, 1), 0.2f);
 
-            missionIcon.gameObject.SetActive(false);
+            if (missionIcon)
+                missionIcon.gameObject.SetActive(false);
 
         } else {
 

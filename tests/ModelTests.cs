@@ -88,17 +88,17 @@ public class TextTests
     }
 
     [Fact]
-    public void SettingTheLanguageReloadsTheTextsAndAnUnsupportedOneKeepsTheDefault()
+    public void SettingTheLanguageReloadsTheTextsAndAnUnsupportedOneLoadsTheDefault()
     {
         int changed = 0;
         LocaleModel locale = LocaleModel.i;
         EventControl.i.StartListening("LanguageChanged", () => changed++);
 
         locale.Language = "French";
-        Assert.Equal((0, "EN", "English"), (changed, locale.Language, SettingsModel.i.GetField("Language")));
+        Assert.Equal((1, "EN", "English"), (changed, locale.Language, SettingsModel.i.GetField("Language")));
 
         locale.Language = "German";
-        Assert.Equal((1, "DE", "German"), (changed, locale.Language, SettingsModel.i.GetField("Language")));
+        Assert.Equal((2, "DE", "German"), (changed, locale.Language, SettingsModel.i.GetField("Language")));
         Assert.Equal("Mission erfüllt", locale.GetText("MissionFinishTitle"));
     }
 }

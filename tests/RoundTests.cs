@@ -87,6 +87,30 @@ public class RoundTests
     }
 
     [Fact]
+    public void TheLevelStatsOfARoundAreTheActivePlayers()
+    {
+        LevelStatsModel.i.SetField("Highscore", 10f, 1);
+        LevelStatsModel.i.SetField("FreezePlayed", 3f, 2);
+        PlayerModel.i.SetField("IsActive", false, 1);
+        PlayerModel.i.SetField("IsActive", true, 2);
+        Begin(null, Scenes.Geschenk);
+        Catches(0f);
+        Round.Miss();
+
+        Assert.True(Round.BackInMainMenu());
+        Assert.Equal(new[] { 10f, 5f, 4f }, new[] { ("Highscore", 1), ("Highscore", 2), ("FreezePlayed", 2) }.Select(f => (float)LevelStatsModel.i.GetField(f.Item1, f.Item2)));
+    }
+
+    [Fact]
+    public void WithoutAStartPieceTheFirstPieceComesFromThePot()
+    {
+        StandIn.RegisterScene("Level1", () => { Scenes.Level1(); UnityEngine.Object.FindObjectOfType<GameControl>().StartCollectable = null; });
+        Begin(null, Scenes.Normal);
+        Assert.NotNull(Round.Piece());
+        Assert.Empty(StandIn.Errors);
+    }
+
+    [Fact]
     public void CancelPausesAndResumesAndLosingFocusPauses()
     {
         GameControl game = Begin();
@@ -161,11 +185,13 @@ public class RoundTests
         Assert.Equal(score, game.score);
     }
 
-    [Fact]
-    public void TheLongestChainIsKeptWhenAChainBreaks()
+    [Theory]
+    [InlineData(0f, 0f, 0f, 0.3f, 0f, 0.3f)]
+    [InlineData(0f, 0f, 0f)]
+    public void TheLongestChainIsKeptWhenAChainBreaksOrTheRoundEnds(params float[] offsets)
     {
         Begin(null, Scenes.Geschenk);
-        Catches(0f, 0f, 0f, 0.3f, 0f, 0.3f);
+        Catches(offsets);
         Round.Miss();
         Assert.True(Round.BackInMainMenu());
 

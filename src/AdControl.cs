@@ -21,7 +21,7 @@ public class AdControl : MonoBehaviour
             // new object.
             if (instance == null)
             {
-                GameObject dmgObj = Instantiate((GameObject)Resources.Load("Prefabs/Controls/AdControl", typeof(GameObject))) as GameObject;
+                GameObject dmgObj = Instantiate(Resources.Load("Prefabs/Controls/AdControl", typeof(GameObject))) as GameObject;
                 dmgObj.name = "AdControl";
             }
 

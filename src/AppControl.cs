@@ -43,7 +43,7 @@ public class AppControl : MonoBehaviour
             // Loading the prefab runs its Awake, which sets instance.
             if (instance == null)
             {
-                GameObject appObj = Instantiate((GameObject)Resources.Load("Prefabs/Controls/AppControl", typeof(GameObject))) as GameObject;
+                GameObject appObj = Instantiate(Resources.Load("Prefabs/Controls/AppControl", typeof(GameObject))) as GameObject;
                 appObj.name = "AppControl";
             }
             return instance;
@@ -158,7 +158,7 @@ public class AppControl : MonoBehaviour
     /// </summary>
     private void ResetPeriodStats()
     {
-        float today = (float)(DateTime.Today - new DateTime(1970, 1, 1)).Days;
+        float today = (DateTime.Today - new DateTime(1970, 1, 1)).Days;
         float monday = today - ((int)DateTime.Today.DayOfWeek + 6) % 7;
 
         if ((float)StatsModel.i.GetField("DateDaily") != today)

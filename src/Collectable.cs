@@ -108,14 +108,14 @@ public class Collectable : MonoBehaviour {
 		}
 		if(destroyEffect)
 		{
-			Transform myTran2 = Instantiate(destroyEffect, transform.position, Quaternion.identity) as Transform;
+			Transform myTran2 = Instantiate(destroyEffect, transform.position, Quaternion.identity);
 			RemoveAfterTime rem = myTran2.GetComponent<RemoveAfterTime>();
 			// Game over waits for the destroy effect's own lifetime when it declares one,
 			// otherwise it fires at once.
 			if(rem)
 				StartCoroutine("SendGameOver", rem.removeAfterTime);
 			else
-				StartCoroutine("SendGameOver", 00);
+				StartCoroutine("SendGameOver", 0);
 		}
 		else
 			StartCoroutine("SendGameOver",0);
@@ -154,7 +154,7 @@ public class Collectable : MonoBehaviour {
 		if (!perfectHit && pickupEffect) {
 			try
 			{
-				Transform myTran2 = Instantiate(pickupEffect, transform.position, Quaternion.identity) as Transform;
+				Transform myTran2 = Instantiate(pickupEffect, transform.position, Quaternion.identity);
 
 				if(Sweet || collectableType == CollectableType.hard)
 				{
@@ -178,12 +178,12 @@ public class Collectable : MonoBehaviour {
 			// as the fallback effect.
 			int pValue = -1;
 			if(gameControl.PerfectHitCount < pickupEffectPerfect.Count)
-				pValue = System.Convert.ToInt32(gameControl.PerfectHitCount);
+				pValue = gameControl.PerfectHitCount;
 
 			for (int i=0; i <= pickupEffectPerfect.Count-1; i++) {
 				if(pickupEffectPerfect[i].Value == pValue)
 				{
-					Transform myTran2 = Instantiate(pickupEffectPerfect[i].Effect, transform.position, Quaternion.identity) as Transform;
+					Transform myTran2 = Instantiate(pickupEffectPerfect[i].Effect, transform.position, Quaternion.identity);
 
 					if(pickupEffectPerfect[i].Settings.Length > 0)
 					{

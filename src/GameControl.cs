@@ -138,7 +138,7 @@ public class GameControl : MonoBehaviour
 
 		pObj = PlayerModel.i.GetActivePlayer();
 
-		if ((pObj.CurrentMode == OPlayer.MoveMode.Static)) {
+		if (pObj.CurrentMode == OPlayer.MoveMode.Static) {
 			playerObject = Instantiate(Resources.Load("Prefabs/Players/" + pObj.PrefabStatic)) as GameObject;
 		} else {
 			playerObject = Instantiate(Resources.Load("Prefabs/Players/" + pObj.PrefabMove)) as GameObject;
@@ -690,7 +690,7 @@ public class GameControl : MonoBehaviour
 
 		try
 		{
-			currentCollectable = Instantiate(collectable.transform, new Vector3(-30, 0, 0), Quaternion.identity) as Transform;
+			currentCollectable = Instantiate(collectable.transform, new Vector3(-30, 0, 0), Quaternion.identity);
 
 			currentCollectable.GetChild(0).localScale = new Vector3(currentCollectableScale, currentCollectableScale, 1);
 
@@ -714,9 +714,9 @@ public class GameControl : MonoBehaviour
 					// The language setting must hold the enum name exactly as
 					// SystemLanguage.ToString gives it, or the non-German effect is used.
 					if (currentLang == SystemLanguage.German.ToString()) {
-						tmpEffect = (Resources.Load("Effects/Achtung", typeof(GameObject)) as GameObject);
+						tmpEffect = Resources.Load("Effects/Achtung", typeof(GameObject)) as GameObject;
 					} else {
-						tmpEffect = (Resources.Load("Effects/Attention", typeof(GameObject)) as GameObject);
+						tmpEffect = Resources.Load("Effects/Attention", typeof(GameObject)) as GameObject;
 					}
 
 					RemoveAfterTime floatingNumberControl = tmpEffect.GetComponent<RemoveAfterTime>();
@@ -738,9 +738,9 @@ public class GameControl : MonoBehaviour
 
 					if (currentLang == SystemLanguage.German.ToString())
 					{
-						tmpEffect = (Resources.Load("Effects/AchtungScale", typeof(GameObject)) as GameObject);
+						tmpEffect = Resources.Load("Effects/AchtungScale", typeof(GameObject)) as GameObject;
 					} else {
-						tmpEffect = (Resources.Load("Effects/ShrinkScale", typeof(GameObject)) as GameObject);
+						tmpEffect = Resources.Load("Effects/ShrinkScale", typeof(GameObject)) as GameObject;
 					}
 
 					RemoveAfterTime floatingNumberControl = tmpEffect.GetComponent<RemoveAfterTime>();

@@ -174,9 +174,9 @@ public class MissionModel
             {
                 // Progress is a percentage capped at 100; 9 missions gives 90 for the 10-mission
                 // achievement.
-                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION10, Mathf.Min(100f, (float)totalMissions / 10f * 100f));
-                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION25, Mathf.Min(100f, (float)totalMissions / 25f * 100f));
-                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION50, Mathf.Min(100f, (float)totalMissions / 50f * 100f));
+                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION10, Mathf.Min(100f, totalMissions / 10f * 100f));
+                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION25, Mathf.Min(100f, totalMissions / 25f * 100f));
+                SocialApi.i.ReportAchievementProgress(SocialApi.ACHIEVEMENT_MISSION50, Mathf.Min(100f, totalMissions / 50f * 100f));
             }
         }
 

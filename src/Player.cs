@@ -155,7 +155,7 @@ public class Player : MonoBehaviour
             //spawn deathEffect
             if (spawnPoint)
             {
-                Transform myDeathEffect = Instantiate(spawnPoint, this.transform.position, this.transform.rotation) as Transform;
+                Transform myDeathEffect = Instantiate(spawnPoint, this.transform.position, this.transform.rotation);
                 RemoveAfterTime removeAfterTime = myDeathEffect.GetComponent<RemoveAfterTime>();
                 if (removeAfterTime)
                 {

@@ -95,10 +95,10 @@ public class PlayerModel
             foreach (OPlayer player in AppControl.i.PlayerData.Players)
             {
                 if (player.id == playerId && player.IsActive==false) {
-                    SetField("IsActive", true, (player.id));
+                    SetField("IsActive", true, player.id);
                 }
                 else if (player.id != playerId && player.IsActive==true) {
-                    SetField("IsActive", false, (player.id));
+                    SetField("IsActive", false, player.id);
                 }
             }
             return true; // player set to active

@@ -95,7 +95,7 @@ public class Tutorial : MonoBehaviour {
     public void EndTutorial () {
 
         // Marks the tutorial as seen in settings entry 1 before the level starts.
-        SettingsModel.i.SetField("Tutorial", 1, (1));
+        SettingsModel.i.SetField("Tutorial", 1, 1);
 
         AppControl.i.StartLevel ();        
     }

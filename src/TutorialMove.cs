@@ -18,7 +18,7 @@ public class TutorialMove : MonoBehaviour {
     public void EndTutorial () {
 
         // Writes "Tutorial", not "TutorialMove", in settings entry 1.
-        SettingsModel.i.SetField("Tutorial", 1, (1));
+        SettingsModel.i.SetField("Tutorial", 1, 1);
 
         SceneManager.LoadScene ("MainMenu");
     }

@@ -21,8 +21,8 @@ public class AdControl : MonoBehaviour
             // new object.
             if (instance == null)
             {
-                GameObject dmgObj = Instantiate(Resources.Load("Prefabs/Controls/AdControl", typeof(GameObject))) as GameObject;
-                dmgObj.name = "AdControl";
+                GameObject adControlObj = Instantiate(Resources.Load("Prefabs/Controls/AdControl", typeof(GameObject))) as GameObject;
+                adControlObj.name = "AdControl";
             }
 
             return instance;

@@ -30,9 +30,9 @@ public class AdcAds : MonoBehaviour
 			if (instance == null) {
 				// Instantiate runs the prefab's Awake at once, and Awake sets instance, so the
 				// getter returns the new object.
-				GameObject q = Instantiate(Resources.Load("Prefabs/AdcManager",
+				GameObject adcManager = Instantiate(Resources.Load("Prefabs/AdcManager",
 					typeof(GameObject))) as GameObject;
-				q.name = "AdcManager";
+				adcManager.name = "AdcManager";
 			}
 			return instance; 
 		}

@@ -87,7 +87,7 @@ public class Collectable : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator RemoveCollisionAftertWait(float delay) {
+	IEnumerator RemoveCollisionAfterWait(float delay) {
 		yield return new WaitForSeconds(delay);
 		
 		GetComponent<CircleCollider2D> ().enabled = false;
@@ -108,12 +108,12 @@ public class Collectable : MonoBehaviour {
 		}
 		if(destroyEffect)
 		{
-			Transform myTran2 = Instantiate(destroyEffect, transform.position, Quaternion.identity);
-			RemoveAfterTime rem = myTran2.GetComponent<RemoveAfterTime>();
+			Transform effect = Instantiate(destroyEffect, transform.position, Quaternion.identity);
+			RemoveAfterTime removeAfterTime = effect.GetComponent<RemoveAfterTime>();
 			// Game over waits for the destroy effect's own lifetime when it declares one,
 			// otherwise it fires at once.
-			if(rem)
-				StartCoroutine("SendGameOver", rem.removeAfterTime);
+			if(removeAfterTime)
+				StartCoroutine("SendGameOver", removeAfterTime.removeAfterTime);
 			else
 				StartCoroutine("SendGameOver", 0);
 		}
@@ -154,14 +154,14 @@ public class Collectable : MonoBehaviour {
 		if (!perfectHit && pickupEffect) {
 			try
 			{
-				Transform myTran2 = Instantiate(pickupEffect, transform.position, Quaternion.identity);
+				Transform effect = Instantiate(pickupEffect, transform.position, Quaternion.identity);
 
 				if(Sweet || collectableType == CollectableType.hard)
 				{
 					//Zahl Effekt
 					if(meshes.ContainsKey("Num" + gameControl.AddPoints + "TextMesh"))
 					{
-						Transform point = myTran2.Find("Point");
+						Transform point = effect.Find("Point");
 						if(point)
 							point.GetComponentInChildren<ParticleSystem>().GetComponent<ParticleSystemRenderer>().mesh = meshes["Num" + gameControl.AddPoints + "TextMesh"];
 					}
@@ -183,12 +183,12 @@ public class Collectable : MonoBehaviour {
 			for (int i=0; i <= pickupEffectPerfect.Count-1; i++) {
 				if(pickupEffectPerfect[i].Value == pValue)
 				{
-					Transform myTran2 = Instantiate(pickupEffectPerfect[i].Effect, transform.position, Quaternion.identity);
+					Transform effect = Instantiate(pickupEffectPerfect[i].Effect, transform.position, Quaternion.identity);
 
 					if(pickupEffectPerfect[i].Settings.Length > 0)
 					{
 						for (int s=0; s <= pickupEffectPerfect[i].Settings.Length-1; s++) {
-							Transform sys = myTran2.Find(pickupEffectPerfect[i].Settings[s].System.name);
+							Transform sys = effect.Find(pickupEffectPerfect[i].Settings[s].System.name);
 							if(sys)
 								sys.GetComponent<ParticleSystem>().startColor = pickupEffectPerfect[i].Settings[s].StartColor;
 							else
@@ -201,9 +201,9 @@ public class Collectable : MonoBehaviour {
 
 					if(!Sweet)
 					{
-						Transform _point = myTran2.Find("Points");
-						if(_point)
-							_point.gameObject.SetActive(false);
+						Transform points = effect.Find("Points");
+						if(points)
+							points.gameObject.SetActive(false);
 					}
 
 					// Only the first entry with a matching Value is spawned.
@@ -225,7 +225,7 @@ public class Collectable : MonoBehaviour {
 			LeanTween.moveY(Sweet, Sweet.transform.position.y + 1.35f, SweetFadeSpeed).setEase(LeanTweenType.easeOutExpo);
 			LeanTween.moveX(Sweet, Sweet.transform.position.x, SweetFadeSpeed).setEase(LeanTweenType.easeOutExpo);
 			
-			StartCoroutine("RemoveCollisionAftertWait", 0.15f);
+			StartCoroutine("RemoveCollisionAfterWait", 0.15f);
 		} else {
 			Renderer[] rs = this.GetComponentsInChildren<Renderer>();
 			for (int i = 0; i <= rs.Length-1; i++) {

@@ -51,10 +51,10 @@ public class DrawFps : MonoBehaviour
         {
             // Converts scaled time back to real time: 0.033 s at scale 2 shows 16.5 ms and 60.6
             // fps.
-            float fps = deltaTime * (1000.0f / Time.timeScale);
-            float currFps = (1.0f / deltaTime) * (Time.timeScale);
+            float frameMs = deltaTime * (1000.0f / Time.timeScale);
+            float fps = (1.0f / deltaTime) * (Time.timeScale);
 
-            string text = string.Format("{0:0.0} ms ({1:0.} fps) \n Game Speed {2:0.00}x", fps, currFps, Time.timeScale);
+            string text = string.Format("{0:0.0} ms ({1:0.} fps) \n Game Speed {2:0.00}x", frameMs, fps, Time.timeScale);
             textField.SetText(text);
         } else
         {

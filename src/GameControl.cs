@@ -379,10 +379,10 @@ public class GameControl : MonoBehaviour
 						// Fade rises from 0 at FadeDistanceFrom to FadeMax at FadeDistanceTo. With
 						// the defaults 2, 4.6 and 1, a collectable at y 3.3 gives 1 - 1.3 / 2.6 =
 						// 0.5, and at y 4.6 or above it gives the full 1.
-						float reTmp = Mathf.Max(0f, FadeDistanceTo - currentCollectable.GetChild(0).position.y);
-						float outTmp = FadeMax - (reTmp / (FadeDistanceTo - FadeDistanceFrom) * FadeMax);
+						float distanceLeft = Mathf.Max(0f, FadeDistanceTo - currentCollectable.GetChild(0).position.y);
+						float fade = FadeMax - (distanceLeft / (FadeDistanceTo - FadeDistanceFrom) * FadeMax);
 
-						ScreenFade.SetFade(outTmp);
+						ScreenFade.SetFade(fade);
 					}
 				}
 			}
@@ -719,11 +719,11 @@ public class GameControl : MonoBehaviour
 						tmpEffect = Resources.Load("Effects/Attention", typeof(GameObject)) as GameObject;
 					}
 
-					RemoveAfterTime floatingNumberControl = tmpEffect.GetComponent<RemoveAfterTime>();
+					RemoveAfterTime removeAfterTime = tmpEffect.GetComponent<RemoveAfterTime>();
 
-					if (floatingNumberControl)
+					if (removeAfterTime)
 					{
-						moveDelay = floatingNumberControl.removeAfterTime;
+						moveDelay = removeAfterTime.removeAfterTime;
 					}
 
 					Instantiate(tmpEffect);
@@ -743,11 +743,11 @@ public class GameControl : MonoBehaviour
 						tmpEffect = Resources.Load("Effects/ShrinkScale", typeof(GameObject)) as GameObject;
 					}
 
-					RemoveAfterTime floatingNumberControl = tmpEffect.GetComponent<RemoveAfterTime>();
+					RemoveAfterTime removeAfterTime = tmpEffect.GetComponent<RemoveAfterTime>();
 
-					if (floatingNumberControl)
+					if (removeAfterTime)
 					{
-						moveDelay = floatingNumberControl.removeAfterTime;
+						moveDelay = removeAfterTime.removeAfterTime;
 					}
 
 					Instantiate(tmpEffect);

@@ -142,20 +142,20 @@ public class Player : MonoBehaviour
         {
             isDead = true;
 
-            Transform spawnPoint;
+            Transform effect;
             if (tag == "Stachel")
             {
-                spawnPoint = deathEffectStachel;
+                effect = deathEffectStachel;
             }
             else
             {
-                spawnPoint = deathEffect;
+                effect = deathEffect;
             }
 
             //spawn deathEffect
-            if (spawnPoint)
+            if (effect)
             {
-                Transform myDeathEffect = Instantiate(spawnPoint, this.transform.position, this.transform.rotation);
+                Transform myDeathEffect = Instantiate(effect, this.transform.position, this.transform.rotation);
                 RemoveAfterTime removeAfterTime = myDeathEffect.GetComponent<RemoveAfterTime>();
                 if (removeAfterTime)
                 {

@@ -30,7 +30,7 @@ public class SpawnPoint : MonoBehaviour
     /// Randomises the start x and sends the object toward the opposite side. It needs at least 3
     /// waypoints: start, controls, end.
     /// </summary>
-    public Transform[] calcPath(float goalXLeft, float goaltXRight)
+    public Transform[] calcPath(float goalXLeft, float goalXRight)
     {
         if (path.Length < 3)
         {
@@ -45,7 +45,7 @@ public class SpawnPoint : MonoBehaviour
         // A start left of 0 flies right. Exactly 0 flies left.
         if (this.transform.position.x < 0){
             this.direction = SpawnPoint.DIRECTION_RIGHT;
-            xPos = goaltXRight;
+            xPos = goalXRight;
         } else { 
             this.direction = SpawnPoint.DIRECTION_LEFT;
             xPos = goalXLeft;

@@ -165,19 +165,16 @@ public class AdControl : MonoBehaviour
 
     public string GetCurrentNetwork()
     {
-        string network;
         if (AppControl.i.GetOS() == "ios")
         {
             // The counter already points past the slot last used, so this reads one back, never
             // below slot 1. After slots 1 and 2 were read the counter is 3 and this returns slot
             // 2.
-            network = (string)SettingsModel.i.GetField("AdnetworkIOS" + Mathf.Max(1, this.NetworkCounter-1), 1);
-            return network;
+            return (string)SettingsModel.i.GetField("AdnetworkIOS" + Mathf.Max(1, this.NetworkCounter-1), 1);
         }
         else
         {
-            network = (string)SettingsModel.i.GetField("AdnetworkAndroid" + Mathf.Max(1, this.NetworkCounter-1), 1);
-            return network;
+            return (string)SettingsModel.i.GetField("AdnetworkAndroid" + Mathf.Max(1, this.NetworkCounter-1), 1);
         }
     }
 

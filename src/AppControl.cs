@@ -66,7 +66,7 @@ public class AppControl : MonoBehaviour
             ResetPeriodStats();
             MissionModel.i.CheckMissionStatus(true);
 
-            // started here, as nothing else starts them
+            // Tracking and purchasing start with the app.
             MobileAppTracking tracking = MobileAppTracking.i;
             IAPPurchaser.i.InitializePurchasing();
 

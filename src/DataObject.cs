@@ -187,9 +187,6 @@ public class OSettings : DataObject
 
     /* client attributes */
     public string PushID = string.Empty;                      // push id                  
-    /// <summary>
-    /// Fallback ad values for when the server gives none.
-    /// </summary>
     public int Version = 1;                                   // app version as int
 
     /* Player Settings */
@@ -214,6 +211,9 @@ public class OSettings : DataObject
     public string AdnetworkIOS3 = "unity";
     public string AdnetworkAndroid3 = "unity";
 
+    /// <summary>
+    /// Fallback ad values for when the server gives none.
+    /// </summary>
     public int firstAd = 2; // 2 default werte (falls server nicht antwortet)
     public int AdAfterGames = 5; // 5 falls server nicht antwortet
 

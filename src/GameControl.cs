@@ -481,9 +481,7 @@ public class GameControl : MonoBehaviour
 		else if (currentMission.mission.Tag == OMission.MissionTag.SplashChain)
 		{
 			currentMission = MissionModel.i.CheckMissionStatus(false);
-			bool current = Convert.ToBoolean(StatsModel.i.GetField("CurrentMissionFinished", 1));
-
-			if (!current) {
+			if (!Convert.ToBoolean(StatsModel.i.GetField("CurrentMissionFinished", 1))) {
 				MissionModel.i.ResetCurrentMission();
 			}
 		}

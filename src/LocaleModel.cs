@@ -152,7 +152,7 @@ public class LocaleModel
 
                 foreach (XmlNode childNode in node)
                 {
-                    if (childNode.LocalName == language.ToString())
+                    if (childNode.LocalName == language)
                     {
                         content = childNode.InnerText;
 

@@ -97,7 +97,6 @@ public class LocaleModel
             {
                 language = languages[value];
                 SettingsModel.i.SetField("Language", value);
-                LoadLangFile();
             }
             else
             {
@@ -106,8 +105,8 @@ public class LocaleModel
                     Debug.Log("Language (" + value + ") not supported. Setting default (" + defaultLanguage + ")");
                 }
                 language = defaultLanguage;
-                LoadLangFile();
             }
+            LoadLangFile();
         }
     }
 
